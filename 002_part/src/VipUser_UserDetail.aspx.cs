@@ -1,0 +1,92 @@
+using System;
+using System.Data;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using System.Security.Cryptography;
+using System.Data.SqlClient;
+using DrabeTra;
+
+public partial class UserDetail : System.Web.UI.Page
+{
+    YX_sql Exsql = new YX_sql();
+    string sql = "";
+
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        Panel1.Visible = false;
+        string Flag = Request["Flag"];
+        if (!IsPostBack)
+        {
+
+
+            if (Flag == "edit")
+            {
+
+                Panel1.Visible = true;
+
+                Label1.Text = Request["YX_ID"];
+                sql = "select m.yx_id,p.yx_classname,m.yx_classid,m.yx_name from yx_mark as m inner join yx_productclass as p on m.yx_classid=p.yx_id where m.yx_id=" + Convert.ToInt32(Request["YX_ID"]) + "";
+                SqlDataReader sqldr = Exsql.Re_dr(sql);
+                if (sqldr.Read())
+                {
+                    Label2.Text = sqldr["yx_classname"].ToString();
+
+                    TextBox1.Text = sqldr["yx_name"].ToString();
+                }
+                sqldr.Close();
+
+
+            }
+            else if (Flag == "Del")
+            {
+                sql = "delete from yx_mark where yx_id='" + Convert.ToInt32(Request["YX_ID"]) + "' ";
+                Exsql.Executesql(sql);
+            }
+
+        }
+
+        sql = "select m.yx_id,p.yx_classname,m.yx_classid,m.yx_name from yx_mark as m inner join yx_productclass as p on m.yx_classid=p.yx_id where yx_userid=" + Convert.ToInt32(Request.Cookies[RALTAFEN.ProductPages.ProductCMS.GetCookieName()].Values["CH_userid"]) + "";
+
+        bind(sql);
+    }
+
+    public void bind(string sql)
+    {
+        SqlDataAdapter sqlstr = new SqlDataAdapter(sql, Exsql.con);
+        DataSet ds = new DataSet();
+        sqlstr.Fill(ds);
+        if (ds.Tables[0].Rows.Count != 0)
+        {
+            dg1.DataSource = ds;
+            dg1.DataBind();
+        }
+
+
+    }
+
+
+
+    protected void Button1_Click(object sender, EventArgs e)
+    {
+        sql = "update YX_Mark set yx_name='" + TextBox1.Text.Trim().ToString().Replace("'", "''") + "' where yx_id='" + Label1.Text.Trim().ToString().Replace("'", "''") + "'";
+        Exsql.Executesql(sql);
+        DrabeTra.DrabeTra_fc.Show_Msg("操作成功", "Userpall.aspx");
+    }
+    public string Ret_stat(string name)
+    {
+        name = Server.UrlEncode(name);
+        return name;
+    }
+    public string SetUrl()
+    {
+        SolsaLio_DB Set_Url = new SolsaLio_DB();
+        string url = Set_Url.System_Title();
+        return url;
+
+    }
+
+}
