@@ -9,8 +9,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Text;
-using DrabeTra;
-using DrabeTra.AddItem;
+using ChangeHope;
 
 public partial class VipUser_BatchInduction :System.Web.UI.Page
 {

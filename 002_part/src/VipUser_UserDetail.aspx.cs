@@ -8,7 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Security.Cryptography;
 using System.Data.SqlClient;
-using DrabeTra;
+using ChangeHope;
 
 public partial class UserDetail : System.Web.UI.Page
 {
@@ -49,7 +49,7 @@ public partial class UserDetail : System.Web.UI.Page
 
         }
 
-        sql = "select m.yx_id,p.yx_classname,m.yx_classid,m.yx_name from yx_mark as m inner join yx_productclass as p on m.yx_classid=p.yx_id where yx_userid=" + Convert.ToInt32(Request.Cookies[RALTAFEN.ProductPages.ProductCMS.GetCookieName()].Values["CH_userid"]) + "";
+        sql = "select m.yx_id,p.yx_classname,m.yx_classid,m.yx_name from yx_mark as m inner join yx_productclass as p on m.yx_classid=p.yx_id where yx_userid=" + Convert.ToInt32(Request.Cookies[CHP.ProductPages.ProductCMS.GetCookieName()].Values["CH_userid"]) + "";
 
         bind(sql);
     }
@@ -74,7 +74,7 @@ public partial class UserDetail : System.Web.UI.Page
     {
         sql = "update YX_Mark set yx_name='" + TextBox1.Text.Trim().ToString().Replace("'", "''") + "' where yx_id='" + Label1.Text.Trim().ToString().Replace("'", "''") + "'";
         Exsql.Executesql(sql);
-        DrabeTra.DrabeTra_fc.Show_Msg("操作成功", "Userpall.aspx");
+        ChangeHope.ChangeHope_fc.Show_Msg("操作成功", "Userpall.aspx");
     }
     public string Ret_stat(string name)
     {
@@ -83,7 +83,7 @@ public partial class UserDetail : System.Web.UI.Page
     }
     public string SetUrl()
     {
-        SolsaLio_DB Set_Url = new SolsaLio_DB();
+        ChangHope_DB Set_Url = new ChangHope_DB();
         string url = Set_Url.System_Title();
         return url;
 

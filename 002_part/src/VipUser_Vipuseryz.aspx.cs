@@ -8,7 +8,7 @@ using System.Web.UI.HtmlControls;
 using System.Text;
 using System.Security.Cryptography;
 using System.Data.SqlClient;
-using DrabeTra;
+using ChangeHope;
 
 public partial class Vipuser_Vipuseryz :System.Web.UI.Page
 {
@@ -19,9 +19,9 @@ public partial class Vipuser_Vipuseryz :System.Web.UI.Page
         //用用户编号
         get
         {
-            if (Request.Cookies[RALTAFEN.ProductPages.ProductCMS.GetCookieName()] != null)
+            if (Request.Cookies[CHP.ProductPages.ProductCMS.GetCookieName()] != null)
             {
-                userid = Convert.ToInt32(Request.Cookies[RALTAFEN.ProductPages.ProductCMS.GetCookieName()].Values["CH_userid"]);
+                userid = Convert.ToInt32(Request.Cookies[CHP.ProductPages.ProductCMS.GetCookieName()].Values["CH_userid"]);
             }
 
             return userid;
@@ -31,15 +31,15 @@ public partial class Vipuser_Vipuseryz :System.Web.UI.Page
     }
     protected void Page_Load(object sender, EventArgs e)
     {
-        if (Request.Cookies[RALTAFEN.ProductPages.ProductCMS.GetCookieName()] == null)//判断是否登陆
+        if (Request.Cookies[CHP.ProductPages.ProductCMS.GetCookieName()] == null)//判断是否登陆
         {
-            DrabeTra.DrabeTra_fc.Show_Msg("请先登录", "../default.aspx");//提示信息
+            ChangeHope.ChangeHope_fc.Show_Msg("请先登录", "../default.aspx");//提示信息
             Response.End();
         };
 
-        if (DrabeTra.YX_Save.shopkd(user_id, true) == 0)
+        if (ChangeHope.YX_Save.shopkd(user_id, true) == 0)
         {
-            DrabeTra.DrabeTra_fc.Show_Msg("你已经是认证会员");
+            ChangeHope.ChangeHope_fc.Show_Msg("你已经是认证会员");
         }
 
         YX_sql obj = new YX_sql();
@@ -107,7 +107,7 @@ public partial class Vipuser_Vipuseryz :System.Web.UI.Page
 
     public string SetUrl()//系统URL
     {
-        SolsaLio_DB SetTitle = new SolsaLio_DB();
+        ChangHope_DB SetTitle = new ChangHope_DB();
 
         string url = SetTitle.System_Title();
 
@@ -130,7 +130,7 @@ public partial class Vipuser_Vipuseryz :System.Web.UI.Page
         
         if (temp != 0)
         {
-            DrabeTra.DrabeTra_fc.Show_Msg("此身份证已被使用,请填写正确的的身份证!");
+            ChangeHope.ChangeHope_fc.Show_Msg("此身份证已被使用,请填写正确的的身份证!");
         }
 
     }

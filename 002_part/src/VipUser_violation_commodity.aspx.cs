@@ -5,7 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using DrabeTra;
+using ChangeHope;
 
 public partial class VipUser_violation_commodity :System.Web.UI.Page
 {
@@ -32,12 +32,12 @@ public partial class VipUser_violation_commodity :System.Web.UI.Page
             {
                 if (Request["YX_CH"] == null)
                 {
-                    DrabeTra.DrabeTra_fc.Show_Msg("请选择要删除的商品");
+                    ChangeHope.ChangeHope_fc.Show_Msg("请选择要删除的商品");
                     Response.End();
                 }
                 string sId = Request["YX_CH"];//删除的商品ID
                 int user_id = top_vip1.user_id;
-                SolsaLio_DB sql = new SolsaLio_DB();
+                ChangHope_DB sql = new ChangHope_DB();
 
                 sql.Deleteproduct(sId, user_id);//删除商品
             }
@@ -96,7 +96,7 @@ public partial class VipUser_violation_commodity :System.Web.UI.Page
     {
         if (Request["YX_CH"] == null)
         {
-            DrabeTra.DrabeTra_fc.Show_Msg("请选择要操作的商品");
+            ChangeHope.ChangeHope_fc.Show_Msg("请选择要操作的商品");
             Response.End();
 
         }
@@ -114,7 +114,7 @@ public partial class VipUser_violation_commodity :System.Web.UI.Page
         }
         catch
         {
-            DrabeTra.DrabeTra_fc.Show_Msg("参数错误");
+            ChangeHope.ChangeHope_fc.Show_Msg("参数错误");
         }
         manage_band();
     }
@@ -148,7 +148,7 @@ public partial class VipUser_violation_commodity :System.Web.UI.Page
 
     public string SetUrl()
     {
-        SolsaLio_DB SetTitle = new SolsaLio_DB();
+        ChangHope_DB SetTitle = new ChangHope_DB();
 
         string ls_url = SetTitle.System_Title();
 

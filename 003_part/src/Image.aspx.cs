@@ -14,6 +14,6 @@ public partial class Include_Image : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         // The page itself renders no markup; all output comes from this call.
-        DrabeTra.CreateImage.DrawImage();
+        ChangeHope.CreateImage.DrawImage();
     }
 }

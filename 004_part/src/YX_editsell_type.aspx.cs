@@ -733,7 +733,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
     public void area()
     {
         string str;
-        str = "<script language=javascript>function window.onload(){province(" + sf + ");cityName(document.form1.prov.value," + city + ");}</script>";
+        str = "<script language=javascript>window.onload = function(){province(" + sf + ");cityName(document.form1.prov.value," + city + ");}</script>";
         Response.Write(str);
     }
     //是否有用户更多运费

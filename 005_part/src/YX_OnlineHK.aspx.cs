@@ -8,7 +8,7 @@ using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 public partial class Admin_Matches_YX_OnlineHK : System.Web.UI.Page
 {
-    private DrabeTra.YX_sql  Exsql=new DrabeTra.YX_sql();
+    private ChangeHope.YX_sql  Exsql=new ChangeHope.YX_sql();
     private String sql = "";
     private String sql2 = "";
     private String sql3 = "";
@@ -105,15 +105,15 @@ public partial class Admin_Matches_YX_OnlineHK : System.Web.UI.Page
         }
         Exsql.Open();
         sql = "Update YX_Onlinepayment set " +
-            "YX_HankName='" + DrabeTra.DrabeTra_fc.newstr(TextBox2.Text) + "'," +
-            "YX_HankUser='" + DrabeTra.DrabeTra_fc.newstr(TextBox3.Text) + "'," +
-            "YX_HankXX='" + DrabeTra.DrabeTra_fc.newstr(TextBox4.Text) + "'," +
+            "YX_HankName='" + ChangeHope.ChangeHope_fc.newstr(TextBox2.Text) + "'," +
+            "YX_HankUser='" + ChangeHope.ChangeHope_fc.newstr(TextBox3.Text) + "'," +
+            "YX_HankXX='" + ChangeHope.ChangeHope_fc.newstr(TextBox4.Text) + "'," +
             "YX_HankOk=" + int_shi + "," +
-            "YX_AdiUser='" + DrabeTra.DrabeTra_fc.newstr(TextBox7.Text) + "' where YX_ID=2";
+            "YX_AdiUser='" + ChangeHope.ChangeHope_fc.newstr(TextBox7.Text) + "' where YX_ID=2";
         SqlCommand cmd = new SqlCommand(sql);
         Exsql.YX_ExecSql(sql);
         Exsql.Close();
-        DrabeTra.DrabeTra_fc.Show_Msg("操作成功！", "YX_OnlineHK.aspx");
+        ChangeHope.ChangeHope_fc.Show_Msg("操作成功！", "YX_OnlineHK.aspx");
     }
     protected void Button2_Click(object sender, EventArgs e)
     {
@@ -128,14 +128,14 @@ public partial class Admin_Matches_YX_OnlineHK : System.Web.UI.Page
         }
         Exsql.Open();
         sql = "Update YX_Onlinepayment set " +
-            "YX_HankName='" + DrabeTra.DrabeTra_fc.newstr(TextBox1.Text) + "'," +
-            "YX_HankUser='" + DrabeTra.DrabeTra_fc.newstr(TextBox5.Text) + "'," +
-            "YX_HankXX='" + DrabeTra.DrabeTra_fc.newstr(TextBox6.Text) + "'," +
+            "YX_HankName='" + ChangeHope.ChangeHope_fc.newstr(TextBox1.Text) + "'," +
+            "YX_HankUser='" + ChangeHope.ChangeHope_fc.newstr(TextBox5.Text) + "'," +
+            "YX_HankXX='" + ChangeHope.ChangeHope_fc.newstr(TextBox6.Text) + "'," +
             "YX_HankOk=" + int_shi + " where YX_ID=11";
         SqlCommand cmd = new SqlCommand(sql);
         Exsql.YX_ExecSql(sql);
         Exsql.Close();
-        DrabeTra.DrabeTra_fc.Show_Msg("操作成功！", "YX_OnlineHK.aspx");
+        ChangeHope.ChangeHope_fc.Show_Msg("操作成功！", "YX_OnlineHK.aspx");
     }
     protected void Button3_Click(object sender, EventArgs e)
     {
@@ -151,15 +151,15 @@ public partial class Admin_Matches_YX_OnlineHK : System.Web.UI.Page
         Exsql.Open();
         sql = "";
         sql = "Update YX_Onlinepayment set " +
-            "YX_HankName='" + DrabeTra.DrabeTra_fc.newstr(TextBox8.Text.Trim()) + "'," +
-            "YX_HankUser='" + DrabeTra.DrabeTra_fc.newstr(TextBox9.Text) + "'," +
-            "YX_HankXX='" + DrabeTra.DrabeTra_fc.newstr(TextBox10.Text) + "'," +
-            "YX_AdiUser='" + DrabeTra.DrabeTra_fc.newstr(TextBox11.Text) + "'," +
+            "YX_HankName='" + ChangeHope.ChangeHope_fc.newstr(TextBox8.Text.Trim()) + "'," +
+            "YX_HankUser='" + ChangeHope.ChangeHope_fc.newstr(TextBox9.Text) + "'," +
+            "YX_HankXX='" + ChangeHope.ChangeHope_fc.newstr(TextBox10.Text) + "'," +
+            "YX_AdiUser='" + ChangeHope.ChangeHope_fc.newstr(TextBox11.Text) + "'," +
             "YX_HankOk=" + int_shi + " where YX_ID=1";
         SqlCommand cmd = new SqlCommand(sql);
         Exsql.YX_ExecSql(sql);
         Exsql.Close();
-        DrabeTra.DrabeTra_fc.Show_Msg("操作成功！", "YX_OnlineHK.aspx");
+        ChangeHope.ChangeHope_fc.Show_Msg("操作成功！", "YX_OnlineHK.aspx");
 
     }
 
