@@ -166,7 +166,7 @@ public sealed class Database
             if (parts[k].literal) { current.Append(parts[k].text); continue; }
             string text = parts[k].text;
             text = Regex.Replace(text, @"\binsert\s+(?!into\b)", "insert into ", RegexOptions.IgnoreCase);
-            text = Regex.Replace(text, @"\bgetdate\s*\(\s*\)", "strftime('%Y-%m-%d %H:%M:%f','now','localtime')", RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, @"\bgetdate\s*\(\s*\)", "(strftime('%Y-%m-%d %H:%M:%f','now','localtime'))", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, @"\bint\s+identity\s*\(\s*1\s*,\s*1\s*\)", "integer primary key autoincrement", RegexOptions.IgnoreCase);
             if (k > 0 && parts[k - 1].literal) text = Regex.Replace(text, @"^(\s*)\+", "$1||");
             if (k + 1 < parts.Count && parts[k + 1].literal) text = Regex.Replace(text, @"\+(\s*)$", "||$1");
