@@ -39,9 +39,12 @@ public sealed class Site
     public async Task<string> Post(string path, IEnumerable<KeyValuePair<string, string>> fields, string referer = null) =>
         await (await Send(path, new FormUrlEncodedContent(fields), referer)).Content.ReadAsStringAsync();
 
-    /// <summary>A postback as a browser makes it: the page's hidden fields, then the given ones.</summary>
+    /// <summary>A postback as a browser makes it: the page's hidden fields, the given ones in their place.</summary>
     public Task<string> PostBack(string path, string page, params (string, string)[] fields) =>
-        Post(path, HiddenFields(page).Concat(fields.Select(f => KeyValuePair.Create(f.Item1, f.Item2))));
+        Post(path, Form(page, fields));
+
+    private static IEnumerable<KeyValuePair<string, string>> Form(string page, (string, string)[] fields) =>
+        HiddenFields(page).Where(h => !fields.Any(f => f.Item1 == h.Key)).Concat(fields.Select(f => KeyValuePair.Create(f.Item1, f.Item2)));
 
     public static IEnumerable<KeyValuePair<string, string>> HiddenFields(string page) =>
         Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\"")
@@ -51,7 +54,7 @@ public sealed class Site
     public async Task<string> PostFile(string path, string page, string fileField, string fileName, byte[] file, params (string, string)[] fields)
     {
         var body = new MultipartFormDataContent();
-        foreach (var f in HiddenFields(page).Concat(fields.Select(f => KeyValuePair.Create(f.Item1, f.Item2))))
+        foreach (var f in Form(page, fields))
             body.Add(new StringContent(f.Value), f.Key);
         body.Add(new ByteArrayContent(file), fileField, fileName);
         return await (await Send(path, body)).Content.ReadAsStringAsync();
