@@ -47,8 +47,9 @@ public sealed class Site
         HiddenFields(page).Where(h => !fields.Any(f => f.Item1 == h.Key)).Concat(fields.Select(f => KeyValuePair.Create(f.Item1, f.Item2)));
 
     public static IEnumerable<KeyValuePair<string, string>> HiddenFields(string page) =>
-        Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\"")
-            .Select(m => KeyValuePair.Create(m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value)));
+        Regex.Matches(page, "<input type=\"hidden\"[^>]*>").Select(m => KeyValuePair.Create(
+            Regex.Match(m.Value, "name=\"([^\"]+)\"").Groups[1].Value,
+            WebUtility.HtmlDecode(Regex.Match(m.Value, "value=\"([^\"]*)\"").Groups[1].Value)));
 
     /// <summary>A multipart postback with one file.</summary>
     public async Task<string> PostFile(string path, string page, string fileField, string fileName, byte[] file, params (string, string)[] fields)

@@ -452,6 +452,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         if (yx_classid.Value == null || yx_classid.Value == "")
         {
             ChangeHope.ChangeHope_fc.Show_Msg("请选择商品分类");
+            Response.End();
         }
         else
         {
@@ -461,6 +462,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         if (Request.Form["stitle"] == null)
         {
             ChangeHope.ChangeHope_fc.Show_Msg("请填写商品名称");
+            Response.End();
         }
         else
         {
@@ -482,6 +484,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         else
         {
             ChangeHope.ChangeHope_fc.Show_Msg("请填写商品说明");
+            Response.End();
         }
         skinstyle = Convert.ToInt32(Request.Form["SkinStyle"]);
         if (Request.Form["dwNum"] != null)
@@ -489,10 +492,12 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
             if (!ChangeHope.ChangeHope_fc.RteNum(Request.Form["dwNum"].ToString()))
             {
                 ChangeHope.ChangeHope_fc.Show_Msg("商品数量必须为数字");
+                Response.End();
             }
             else if (Convert.ToInt32(Request.Form["dwNum"]) < Convert.ToInt32(Label1.Text.Trim().ToString()))
             {
                 ChangeHope.ChangeHope_fc.Show_Msg("商品数量小于团购数量");
+                Response.End();
             }
             else
             {
@@ -502,6 +507,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         else
         {
             ChangeHope.ChangeHope_fc.Show_Msg("请填写商品数量");
+            Response.End();
         }
         proyxq = Convert.ToInt32(Request.Form["dwValidDuration"]);
         if (Request.Form["prov"] != null)
@@ -558,6 +564,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         else
         {
             ChangeHope.ChangeHope_fc.Show_Msg("参数错误");
+            Response.End();
         }
 
 
