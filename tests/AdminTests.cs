@@ -9,7 +9,9 @@ public class AdminTests
     {
         Site.Exec("update YX_Onlinepayment set YX_HankName='工商银行', YX_HankUser='商户8', YX_HankOk=1 where YX_ID=2");
         var site = new Site();
-        string page = await site.Get("Admin/Matches/YX_OnlineHK.aspx");
+        HttpResponseMessage response = await site.Send("Admin/Matches/YX_OnlineHK.aspx");
+        Assert.Equal("utf-8", response.Content.Headers.ContentType?.CharSet);
+        string page = await response.Content.ReadAsStringAsync();
         Assert.Contains("value=\"工商银行\" name=\"TextBox2\"", page);
         Assert.Contains("value=\"商户8\" name=\"TextBox3\"", page);
         Assert.Matches("id=\"CheckBox1\" type=\"checkbox\" name=\"CheckBox1\" checked", page);
