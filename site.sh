@@ -10,9 +10,8 @@ SQL_PORT="${SQL_PORT:-14330}"
 RUN="$ROOT/App_Data/run"
 PIDS=()
 
-build() {
-  dotnet build "$ROOT/ChangeHope/ChangeHope.csproj" -nologo -v q &&
-  dotnet build "$ROOT/stubs/SqlServer/SqlServer.csproj" -nologo -v q
+build() {  # the library, both stand-ins and the tests
+  dotnet build "$ROOT/ChangeHope.slnx" -nologo -v q
 }
 
 stop_all() {
@@ -57,7 +56,7 @@ case "${1:-}" in
     db="$(mktemp -d)/test.db"
     serve "$db" || exit 1
     SITE_URL="http://127.0.0.1:$HTTP_PORT/" SITE_DB="$db" SITE_ROOT="$ROOT" \
-      dotnet test "$ROOT/tests/Tests.csproj" -nologo --logger "console;verbosity=normal"
+      dotnet test "$ROOT/tests/Tests.csproj" --no-build -nologo --logger "console;verbosity=normal"
     ;;
   *)
     echo "usage: $0 start|test" >&2
