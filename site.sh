@@ -33,7 +33,13 @@ serve() {  # $1: the stand-in's data file
   dotnet "$ROOT/stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll" "$SQL_PORT" "$1" "$ROOT/db/schema.sql" >"$RUN/sqlserver.log" 2>&1 &
   PIDS+=($!)
   wait_port "$SQL_PORT" || return 1
-  fastcgi-mono-server4 /applications=/:"$ROOT"/ /socket=tcp:127.0.0.1:"$FASTCGI_PORT" >"$RUN/fastcgi.log" 2>&1 &
+  (  # Mono's OleDb finalizer ends the server after an Excel import is tried: start it again
+    trap 'kill $! 2>/dev/null; exit' TERM
+    while :; do
+      fastcgi-mono-server4 /applications=/:"$ROOT"/ /socket=tcp:127.0.0.1:"$FASTCGI_PORT" >>"$RUN/fastcgi.log" 2>&1 &
+      wait $!
+    done
+  ) &
   PIDS+=($!)
   sed -e "s#@ROOT@#$ROOT#g; s#@RUN@#$RUN#g; s#@HTTP_PORT@#$HTTP_PORT#g; s#@FASTCGI_PORT@#$FASTCGI_PORT#g" \
     "$ROOT/nginx.conf" >"$RUN/nginx.conf"

@@ -42,7 +42,7 @@ namespace Standny.WebControls
             set { ViewState["RecordCount"] = value; }
         }
 
-        public int PageCount
+        private int PageCount
         {
             get { return Math.Max(1, (RecordCount + PageSize - 1) / PageSize); }
         }
