@@ -75,6 +75,12 @@ public class MemberPagesTests
             ("sIdentityCardNum", "taken" + other.id), ("Telephone", "1"), ("Address", "2"), ("Button1", "提交认证"));
         Assert.Contains("此身份证已被使用", answer);
 
+        form = await site.Get("VipUser/Vipuseryz.aspx");
+        answer = await site.PostFile("VipUser/Vipuseryz.aspx", form, "photo", "card.exe", new byte[] { 1 }, ("sName", "赵六"),
+            ("cIdentitycardType", "身份证"), ("sIdentityCardNum", "x" + _member.id), ("Telephone", "1"), ("Address", "2"), ("Button1", "提交认证"));
+        Assert.Contains("只能上传jpeg|jpg|bmp|gif格式的图片", answer);
+        Assert.Equal(0L, Site.Scalar("select count(*) from yx_userinfo where yx_sfz=@p0", "x" + _member.id));
+
         Site.Exec("update yx_userinfo set YX_Authentication=1 where yx_userid=@p0", _member.id);
         Assert.Contains("你已经是认证会员", await site.Get("VipUser/Vipuseryz.aspx"));
     }
@@ -133,7 +139,11 @@ public class MemberPagesTests
     public async Task Violations_WantCheckedNumericIds()
     {
         Site site = await SignedIn();
-        Assert.Contains("请选择要删除的商品", await site.Get("VipUser/violation_commodity.aspx?del=del&submitdel=" + Uri.EscapeDataString("删除")));
+        string delete = "VipUser/violation_commodity.aspx?del=del&submitdel=" + Uri.EscapeDataString("删除");
+        Assert.Contains("请选择要删除的商品", await site.Get(delete));
+        int[] mine = Violations(_member.id, 1, "违规表" + _member.id + "_");
+        Assert.Contains("参数错误", await site.Get(delete + "&YX_CH=" + mine[0] + ",x"));
+        Assert.Equal(1L, Site.Scalar("select count(*) from YX_Product where yx_id=@p0", mine[0]));
         string page = await site.Get("VipUser/violation_commodity.aspx");
         Assert.Contains("请选择要操作的商品", await site.PostBack("VipUser/violation_commodity.aspx", page, ("Button2", "重新上架")));
         Assert.Contains("参数错误", await site.PostBack("VipUser/violation_commodity.aspx", page, ("YX_CH", "1) or (1=1"), ("Button2", "重新上架")));
