@@ -14,12 +14,11 @@ public sealed class Site
     public static readonly string DbFile = Environment.GetEnvironmentVariable("SITE_DB") ?? "../App_Data/shop.db";
     public static readonly string Root = Environment.GetEnvironmentVariable("SITE_ROOT") ?? "..";
 
-    public readonly CookieContainer Cookies = new();
     private readonly HttpClient _http;
 
     public Site()
     {
-        _http = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = false })
+        _http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false })
         {
             BaseAddress = new Uri(Url),
             Timeout = TimeSpan.FromMinutes(3),
@@ -36,8 +35,8 @@ public sealed class Site
     public async Task<string> Get(string path, string referer = null) =>
         await (await Send(path, null, referer)).Content.ReadAsStringAsync();
 
-    public async Task<string> Post(string path, IEnumerable<KeyValuePair<string, string>> fields, string referer = null) =>
-        await (await Send(path, new FormUrlEncodedContent(fields), referer)).Content.ReadAsStringAsync();
+    public async Task<string> Post(string path, IEnumerable<KeyValuePair<string, string>> fields) =>
+        await (await Send(path, new FormUrlEncodedContent(fields))).Content.ReadAsStringAsync();
 
     /// <summary>A postback as a browser makes it: the page's hidden fields, the given ones in their place.</summary>
     public Task<string> PostBack(string path, string page, params (string, string)[] fields) =>
@@ -46,7 +45,7 @@ public sealed class Site
     private static IEnumerable<KeyValuePair<string, string>> Form(string page, (string, string)[] fields) =>
         HiddenFields(page).Where(h => !fields.Any(f => f.Item1 == h.Key)).Concat(fields.Select(f => KeyValuePair.Create(f.Item1, f.Item2)));
 
-    public static IEnumerable<KeyValuePair<string, string>> HiddenFields(string page) =>
+    private static IEnumerable<KeyValuePair<string, string>> HiddenFields(string page) =>
         Regex.Matches(page, "<input type=\"hidden\"[^>]*>").Select(m => KeyValuePair.Create(
             Regex.Match(m.Value, "name=\"([^\"]+)\"").Groups[1].Value,
             WebUtility.HtmlDecode(Regex.Match(m.Value, "value=\"([^\"]*)\"").Groups[1].Value)));

@@ -54,7 +54,7 @@ public sealed class Database
         {
             foreach (string statement in Translate(sql))
             {
-                if (Regex.IsMatch(statement, @"^\s*set\s+\w+", RegexOptions.IgnoreCase) || statement.Trim() == "") continue;
+                if (Regex.IsMatch(statement, @"^\s*set\s+\w+", RegexOptions.IgnoreCase)) continue;
                 using var cmd = _conn.CreateCommand();
                 cmd.CommandText = statement;
                 foreach (SqliteParameter p in parameters)

@@ -25,7 +25,7 @@ public static class Program
         string[] batches = Regex.Split(File.ReadAllText(args[2]), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase);
         foreach (string batch in batches)
         {
-            if (db.DefineProcedure(batch) || !isNew || batch.Trim() == "") continue;
+            if (db.DefineProcedure(batch) || !isNew) continue;
             db.Execute(batch, new List<SqliteParameter>(), _ => { }, (_, _) => { });
         }
         var listener = new TcpListener(IPAddress.Loopback, port);

@@ -293,19 +293,19 @@ public sealed class TdsSession
         string error = null;
         try
         {
-            _db.Execute(sql, parameters, rs => { FlushDones(dones, inProc, true); Write(rs); }, (count, select) => dones.Add((count, select)));
+            _db.Execute(sql, parameters, rs => { FlushDones(dones, inProc); Write(rs); }, (count, select) => dones.Add((count, select)));
         }
         catch (Exception e) { error = e.Message; }
         if (error != null)
         {
-            FlushDones(dones, inProc, true);
+            FlushDones(dones, inProc);
             Error(error);
             Done(inProc ? (byte)0xFE : (byte)0xFD, 0x0002, 0, 0);
             return;
         }
         if (inProc)
         {
-            FlushDones(dones, true, true);
+            FlushDones(dones, true);
             B(0x79); I32(0);
             Done(0xFE, 0, 0, 0);
         }
@@ -317,15 +317,16 @@ public sealed class TdsSession
         {
             var last = dones[^1];
             dones.RemoveAt(dones.Count - 1);
-            FlushDones(dones, false, true);
+            FlushDones(dones, false);
             Done(0xFD, 0x0010, last.select ? 0xC1 : 0xC5, last.count);
         }
     }
 
-    private void FlushDones(List<(int count, bool select)> dones, bool inProc, bool more)
+    /// <summary>The statements done so far, each with its count and "more follows".</summary>
+    private void FlushDones(List<(int count, bool select)> dones, bool inProc)
     {
         foreach (var (count, select) in dones)
-            Done(inProc ? (byte)0xFF : (byte)0xFD, 0x0010 | (more ? 0x0001 : 0), select ? 0xC1 : 0xC5, count);
+            Done(inProc ? (byte)0xFF : (byte)0xFD, 0x0011, select ? 0xC1 : 0xC5, count);
         dones.Clear();
     }
 
