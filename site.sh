@@ -6,7 +6,7 @@ set -u
 ROOT="$(cd "$(dirname "$0")" && pwd)"
 HTTP_PORT="${HTTP_PORT:-8080}"
 FASTCGI_PORT="${FASTCGI_PORT:-9000}"
-SQL_PORT="${SQL_PORT:-14330}"
+SQL_PORT=14330  # the port of the connection string in web.config
 RUN="$ROOT/App_Data/run"
 PIDS=()
 

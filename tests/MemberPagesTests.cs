@@ -70,19 +70,24 @@ public class MemberPagesTests
         var other = Site.NewMember();
         Site.Exec("update yx_userinfo set yx_sfz='taken" + other.id + "' where yx_userid=@p0", other.id);
         Site site = await SignedIn();
+        const string state = "select ifnull(yx_sfz,'')||'|'||YX_Authentication from yx_userinfo where yx_userid=@p0";
+        object before = Site.Scalar(state, _member.id);
         string form = await site.Get("VipUser/Vipuseryz.aspx");
-        string answer = await site.PostBack("VipUser/Vipuseryz.aspx", form, ("sName", "赵六"), ("cIdentitycardType", "身份证"),
-            ("sIdentityCardNum", "taken" + other.id), ("Telephone", "1"), ("Address", "2"), ("Button1", "提交认证"));
-        Assert.Contains("此身份证已被使用", answer);
+        (string, string)[] fields = { ("sName", "赵六"), ("cIdentitycardType", "身份证"),
+            ("sIdentityCardNum", "taken" + other.id), ("Telephone", "1"), ("Address", "2"), ("Button1", "提交认证") };
+        Assert.Contains("此身份证已被使用", await site.PostBack("VipUser/Vipuseryz.aspx", form, fields));
+        Assert.Equal(before, Site.Scalar(state, _member.id));
 
-        form = await site.Get("VipUser/Vipuseryz.aspx");
-        answer = await site.PostFile("VipUser/Vipuseryz.aspx", form, "photo", "card.exe", new byte[] { 1 }, ("sName", "赵六"),
+        string answer = await site.PostFile("VipUser/Vipuseryz.aspx", form, "photo", "card.exe", new byte[] { 1 }, ("sName", "赵六"),
             ("cIdentitycardType", "身份证"), ("sIdentityCardNum", "x" + _member.id), ("Telephone", "1"), ("Address", "2"), ("Button1", "提交认证"));
         Assert.Contains("只能上传jpeg|jpg|bmp|gif格式的图片", answer);
         Assert.Equal(0L, Site.Scalar("select count(*) from yx_userinfo where yx_sfz=@p0", "x" + _member.id));
 
         Site.Exec("update yx_userinfo set YX_Authentication=1 where yx_userid=@p0", _member.id);
         Assert.Contains("你已经是认证会员", await site.Get("VipUser/Vipuseryz.aspx"));
+        fields[2] = ("sIdentityCardNum", "free" + _member.id);
+        Assert.Contains("你已经是认证会员", await site.PostBack("VipUser/Vipuseryz.aspx", form, fields));
+        Assert.Equal(1L, Site.Scalar("select YX_Authentication from yx_userinfo where yx_userid=@p0", _member.id));
     }
 
     private static int _added;

@@ -40,6 +40,7 @@ public partial class Vipuser_Vipuseryz :System.Web.UI.Page
         if (ChangeHope.YX_Save.shopkd(user_id, true) == 0)
         {
             ChangeHope.ChangeHope_fc.Show_Msg("你已经是认证会员");
+            Response.End();
         }
 
         YX_sql obj = new YX_sql();
@@ -131,6 +132,7 @@ public partial class Vipuser_Vipuseryz :System.Web.UI.Page
         if (temp != 0)
         {
             ChangeHope.ChangeHope_fc.Show_Msg("此身份证已被使用,请填写正确的的身份证!");
+            Response.End();
         }
 
     }
