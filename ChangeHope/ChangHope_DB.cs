@@ -22,7 +22,8 @@ namespace ChangeHope
             return url.EndsWith("/") ? url : url + "/";
         }
 
-        private string WebInfo(string column)
+        /// <summary>YX_WebInfo中一列的值</summary>
+        internal string WebInfo(string column)
         {
             YX_sql sql = new YX_sql();
             object obj = sql.YX_GetObj("select " + column + " from YX_WebInfo");

@@ -14,10 +14,7 @@ namespace ChangeHope
         /// <summary>网站风格目录名</summary>
         public string SitSkinName()
         {
-            YX_sql sql = new YX_sql();
-            string skin = Convert.ToString(sql.YX_GetObj("select YX_SkinName from YX_WebInfo"));
-            sql.Close();
-            return skin;
+            return new ChangHope_DB().WebInfo("YX_SkinName");
         }
 
         /// <summary>读取模板 Skin/风格名/name.html</summary>

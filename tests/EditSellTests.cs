@@ -16,34 +16,27 @@ public class EditSellTests
         _black = Attribute(0, color, "黑色");
         _white = Attribute(0, color, "白色");
         Site.Exec("insert into yx_pinpai (yx_pinpainame, yx_classid) values ('佳能', @p0)", _root + "," + _camera);
-        _brand = Last("yx_pinpai");
+        _brand = Site.LastId("yx_pinpai");
         Site.Exec("insert into yx_shopclass (yx_userid, yx_classname) values (@p0, '相机专区')", _seller.id);
         Site.Exec("insert into YX_Onlinepayment (yx_userid, YX_HankName, YX_AdiUser, YX_HankOk) values (@p0, '支付宝', 'pay@shop', 1)", _seller.id);
         Site.Exec("insert into YX_Product (YX_Userid, YX_ProductName, YX_Class, YX_ProPrice, YX_KcNum, YX_YnNum, YX_jyfs, YX_prosxid, YX_PinPai, YX_sf, YX_cs, yx_num, YX_ProCon, YX_Spic, YX_yb) values (@p0, '单反相机', @p1, 3000, 5, 5, 2, @p2, @p3, 20, 3, 2, '好相机', '', 2)",
             _seller.id, _camera, _white.ToString(), _brand);
-        _product = Last("YX_Product");
+        _product = Site.LastId("YX_Product");
     }
-
-    private static int Last(string table) => Convert.ToInt32(Site.Scalar("select max(yx_id) from " + table));
 
     private static int Class(string name, int parent, string path, int depth)
     {
         Site.Exec("insert into yx_productclass (YX_ClassName, YX_ParentID, YX_ParentPath, YX_DePath) values (@p0, @p1, @p2, @p3)", name, parent, path, depth);
-        return Last("yx_productclass");
+        return Site.LastId("yx_productclass");
     }
 
     private static int Attribute(int classid, int parent, string name)
     {
         Site.Exec("insert into yx_prosx (yx_classid, yx_parentid, yx_name) values (@p0, @p1, @p2)", classid, parent, name);
-        return Last("yx_prosx");
+        return Site.LastId("yx_prosx");
     }
 
-    private async Task<Site> SignedIn()
-    {
-        var site = new Site();
-        await site.SignIn(_seller.name);
-        return site;
-    }
+    private Task<Site> SignedIn() => Site.SignedIn(_seller.name);
 
     private string Page => "VipUser/YX_editsell_type.aspx?yx_id=" + _product;
 
@@ -81,7 +74,7 @@ public class EditSellTests
     {
         Site site = await SignedIn();
         string page = await site.Get(Page);
-        int shopclass = Last("yx_shopclass");
+        int shopclass = Site.LastId("yx_shopclass");
         string answer = await site.PostBack(Page, page, Form.Append(("prosx", _black.ToString())).Append(("propp", _brand.ToString())).Append(("sShopClassid", shopclass.ToString())).ToArray());
         Assert.Contains("商品已修改", answer);
         string row = (string)Site.Scalar("select YX_ProductName||'|'||YX_YnNum||'|'||YX_KcNum||'|'||YX_ProPrice||'|'||YX_proyxq||'|'||YX_sf||'|'||YX_cs||'|'||YX_yb||'|'||YX_jyfs||'|'||YX_yhdyf||'|'||YX_kd||'|'||YX_prosxid||'|'||yx_shopclassid||'|'||YX_ProCon from YX_Product where yx_id=@p0", _product);

@@ -6,18 +6,13 @@ public class MemberPagesTests
 {
     private readonly (int id, string name) _member = Site.NewMember("赵六");
 
-    private async Task<Site> SignedIn()
-    {
-        var site = new Site();
-        await site.SignIn(_member.name);
-        return site;
-    }
+    private Task<Site> SignedIn() => Site.SignedIn(_member.name);
 
     private static int Mark(int userid, string name)
     {
         Site.Exec("insert into yx_productclass (YX_ClassName) values ('手机')");
         Site.Exec("insert into yx_mark (yx_userid, yx_classid, yx_name) values (@p0, (select max(YX_ID) from yx_productclass), @p1)", userid, name);
-        return Convert.ToInt32(Site.Scalar("select max(yx_id) from yx_mark"));
+        return Site.LastId("yx_mark");
     }
 
     [Fact]

@@ -11,7 +11,7 @@ public class PayStateInfoTests
     public PayStateInfoTests()
     {
         Site.Exec("insert into YX_Product (YX_Userid, YX_ProductName, YX_ProPrice, YX_KcNum, YX_xsnum, YX_jyfs) values (@p0, '红茶', 100, 10, 2, 1)", _seller.id);
-        _product = Convert.ToInt32(Site.Scalar("select max(yx_id) from YX_Product"));
+        _product = Site.LastId("YX_Product");
         Site.Exec("insert into yx_bankcard (yx_userid, yx_bankname, yx_cardno, yx_name) values (@p0, '工商银行', '6222001', '王卖')", _seller.id);
     }
 
@@ -19,17 +19,12 @@ public class PayStateInfoTests
     {
         Site.Exec("insert into YX_OrderForm (yx_orderformid, yx_proid, yx_proname, yx_userid, yx_reuserid, yx_sumprice, yx_sumcount, yx_rgoodsuser, yx_rgoodsaddr, yx_orderstart) values ('DD' || @p0, @p0, '红茶', @p1, @p2, 200, 2, '李收', '北京路1号', @p3)",
             _product, _seller.id, _buyer.id, state);
-        return Convert.ToInt32(Site.Scalar("select max(yx_id) from YX_OrderForm"));
+        return Site.LastId("YX_OrderForm");
     }
 
     private static long State(int order) => (long)Site.Scalar("select yx_orderstart from YX_OrderForm where yx_id=@p0", order);
 
-    private async Task<Site> As((int id, string name) member)
-    {
-        var site = new Site();
-        await site.SignIn(member.name);
-        return site;
-    }
+    private static Task<Site> As((int id, string name) member) => Site.SignedIn(member.name);
 
     private string Url(int order, string rest = "") => "VipUser/Pay_state_info.aspx?orderid=" + order + "&YX_proID=" + _product + rest;
 

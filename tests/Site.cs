@@ -60,10 +60,13 @@ public sealed class Site
         return await (await Send(path, body)).Content.ReadAsStringAsync();
     }
 
-    public async Task SignIn(string user)
+    /// <summary>A new client, signed in as the member with this user name.</summary>
+    public static async Task<Site> SignedIn(string user)
     {
-        string page = await Get("stubs/SignIn.aspx?user=" + Uri.EscapeDataString(user));
+        var site = new Site();
+        string page = await site.Get("stubs/SignIn.aspx?user=" + Uri.EscapeDataString(user));
         Assert.Contains("已登录", page);
+        return site;
     }
 
     /// <summary>A new member with a unique user name; returns (id, user name).</summary>
@@ -74,6 +77,9 @@ public sealed class Site
             name, realName, money, authentication);
         return (Convert.ToInt32(Scalar("select yx_userid from yx_userinfo where yx_user=@p0", name)), name);
     }
+
+    /// <summary>The newest row's yx_id in a table.</summary>
+    public static int LastId(string table) => Convert.ToInt32(Scalar("select max(yx_id) from " + table));
 
     public static int Exec(string sql, params object[] args)
     {
