@@ -58,6 +58,11 @@ public class PayStateInfoTests
         Assert.Contains("通过官方担保支付成功", page);
         Assert.Equal(300.0, Site.Scalar("select YX_Money from YX_UserInfo where yx_userid=@p0", _buyer.id));
         Assert.Equal(2, State(order));
+
+        Site.Exec("update YX_OrderForm set yx_orderstart=3 where yx_id=@p0", order);
+        Assert.Contains("当前状态不能进行此操作", await (await As(_buyer)).Get(Url(order, "&falg=update")));
+        Assert.Equal(300.0, Site.Scalar("select YX_Money from YX_UserInfo where yx_userid=@p0", _buyer.id));
+        Assert.Equal(3, State(order));
     }
 
     [Fact]
@@ -91,14 +96,14 @@ public class PayStateInfoTests
         Assert.Equal(2, State(order));
 
         string answer = await seller.Post(Url(order, "&falg=send&usertype=1"),
-            new Dictionary<string, string> { ["fhsj"] = "2026-12-01", ["dhsj"] = "2026-12-05", ["ydgs"] = "顺丰速运", ["lxfs"] = "13800000000" });
+            new Dictionary<string, string> { ["fhsj"] = "2026-12-01", ["dhsj"] = "2026-12-05", ["ydgs"] = "顺丰\"速运\"", ["lxfs"] = "13800000000" });
         Assert.Contains("发货成功", answer);
         Assert.Equal(3, State(order));
-        Assert.Equal("顺丰速运", Site.Scalar("select yx_ydgs from yx_postform where yx_orderid=@p0", order.ToString()));
+        Assert.Equal("顺丰\"速运\"", Site.Scalar("select yx_ydgs from yx_postform where yx_orderid=@p0", order.ToString()));
         Assert.StartsWith("2026-12-05", (string)Site.Scalar("select yx_dhsj from yx_postform where yx_orderid=@p0", order.ToString()));
 
         string buyerPage = await (await As(_buyer)).Get(Url(order));
-        Assert.Contains("value=\"顺丰速运\"", buyerPage);
+        Assert.Contains("value=\"顺丰&quot;速运&quot;\"", buyerPage);
         Assert.Contains("value=\"13800000000\"", buyerPage);
         Assert.Contains("falg=rel", buyerPage);
     }
@@ -115,7 +120,9 @@ public class PayStateInfoTests
     public async Task Finish_RaisesBothCredits()
     {
         int order = NewOrder(4);
-        Assert.Contains("此笔交易已成功完成", await (await As(_buyer)).Get(Url(order, "&falg=end")));
+        Site buyer = await As(_buyer);
+        Assert.Contains("此笔交易已成功完成", await buyer.Get(Url(order, "&falg=end")));
+        Assert.Contains("当前状态不能进行此操作", await buyer.Get(Url(order, "&falg=end")));
         Assert.Equal(5, State(order));
         Assert.Equal(1L, Site.Scalar("select YX_credit from YX_UserInfo where yx_userid=@p0", _seller.id));
         Assert.Equal(1L, Site.Scalar("select YX_bcredit from YX_UserInfo where yx_userid=@p0", _buyer.id));
@@ -130,5 +137,45 @@ public class PayStateInfoTests
         Assert.Equal(6, State(order));
         Assert.Equal(12L, Site.Scalar("select YX_KcNum from YX_Product where yx_id=@p0", _product));
         Assert.Equal(0L, Site.Scalar("select YX_xsnum from YX_Product where yx_id=@p0", _product));
+
+        await (await As(_seller)).Get(Url(order, "&action=close&usertype=1"));
+        Assert.Equal(12L, Site.Scalar("select YX_KcNum from YX_Product where yx_id=@p0", _product));
+    }
+
+    [Fact]
+    public async Task Strangers_NeitherSeeNorChangeAnOrder()
+    {
+        Site stranger = await As(Site.NewMember("路人"));
+        int unpaid = NewOrder(1), paid = NewOrder(2), confirmed = NewOrder(4);
+        string page = await stranger.Get(Url(unpaid));
+        Assert.Contains("参数错误", page);
+        Assert.DoesNotContain("6222001", page);
+        Assert.DoesNotContain("李收", page);
+
+        await stranger.Get(Url(unpaid, "&action=close"));
+        Assert.Equal(1, State(unpaid));
+        Assert.Equal(10L, Site.Scalar("select YX_KcNum from YX_Product where yx_id=@p0", _product));
+        await stranger.Post(Url(paid, "&falg=send"),
+            new Dictionary<string, string> { ["fhsj"] = "2026-12-01", ["dhsj"] = "2026-12-05", ["ydgs"] = "圆通", ["lxfs"] = "1" });
+        Assert.Equal(0L, Site.Scalar("select count(*) from yx_postform where yx_orderid=@p0", paid.ToString()));
+        await stranger.Get(Url(confirmed, "&falg=end"));
+        Assert.Equal(4, State(confirmed));
+        Assert.Equal(0L, Site.Scalar("select YX_credit from YX_UserInfo where yx_userid=@p0", _seller.id));
+    }
+
+    [Fact]
+    public async Task OnlinePaymentButtons_FollowTheSellersSettings()
+    {
+        Site.Exec("insert into YX_Onlinepayment (yx_userid, YX_HankName, YX_CaiFuTongZH, YX_HankOk) values (@p0, '财付通', 'cft', 1)", _seller.id);
+        Site.Exec("update YX_Product set YX_jyfs=6 where yx_id=@p0", _product);
+        int order = NewOrder(1);
+        if (order == _product) order = NewOrder(1);
+        Assert.Contains("tenpay_med/md5_pay.aspx?type=1&id=" + order + " ", await (await As(_buyer)).Get(Url(order)));
+
+        Site.Exec("update YX_Product set YX_jyfs=5 where yx_id=@p0", _product);
+        int paid = NewOrder(2);
+        string page = await (await As(_seller)).Get(Url(paid, "&usertype=1"));
+        Assert.Contains("href=?falg=send&orderid=" + paid + ">", page);
+        Assert.DoesNotContain("推荐您使用官方担保", page);
     }
 }

@@ -48,16 +48,24 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         #region 提交快递信息
         if (Request.Form["fhsj"] != null && Request.Form["dhsj"] != null && Request.Form["ydgs"] != null && Request.Form["lxfs"] != null)
         {
-            sql = "insert into yx_postform (yx_orderid,yx_fhsj,yx_dhsj,yx_ydgs,yx_lxfs) values (@yx_orderid,@yx_fhsj,@yx_dhsj,@yx_ydgs,@yx_lxfs)";
+            sql = "insert into yx_postform (yx_orderid,yx_fhsj,yx_dhsj,yx_ydgs,yx_lxfs) select @yx_orderid,@yx_fhsj,@yx_dhsj,@yx_ydgs,@yx_lxfs from YX_OrderForm where yx_id=@orderid and yx_userid=@userid and yx_orderstart=2";
             Exsql.Open();
-            SqlCommand cmd = new SqlCommand(sql, Exsql.con);
-            cmd.Parameters.Add("@yx_orderid",SqlDbType.NVarChar).Value=orderid.ToString();
-            cmd.Parameters.Add("@yx_fhsj", SqlDbType.DateTime).Value = Convert.ToDateTime(Request.Form["fhsj"]);
-            cmd.Parameters.Add("@yx_dhsj", SqlDbType.DateTime).Value = Convert.ToDateTime(Request.Form["dhsj"]);
-            cmd.Parameters.Add("@yx_ydgs", SqlDbType.VarChar).Value = Request.Form["ydgs"];
-            cmd.Parameters.Add("@yx_lxfs", SqlDbType.VarChar).Value = Request.Form["lxfs"];
-            cmd.ExecuteNonQuery();
-            Exsql.Close();
+            try
+            {
+                SqlCommand cmd = new SqlCommand(sql, Exsql.con);
+                cmd.Parameters.Add("@yx_orderid",SqlDbType.NVarChar).Value=orderid.ToString();
+                cmd.Parameters.Add("@yx_fhsj", SqlDbType.DateTime).Value = Convert.ToDateTime(Request.Form["fhsj"]);
+                cmd.Parameters.Add("@yx_dhsj", SqlDbType.DateTime).Value = Convert.ToDateTime(Request.Form["dhsj"]);
+                cmd.Parameters.Add("@yx_ydgs", SqlDbType.VarChar).Value = Request.Form["ydgs"];
+                cmd.Parameters.Add("@yx_lxfs", SqlDbType.VarChar).Value = Request.Form["lxfs"];
+                cmd.Parameters.Add("@orderid", SqlDbType.Int).Value = orderid;
+                cmd.Parameters.Add("@userid", SqlDbType.Int).Value = userid;
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                Exsql.Close();
+            }
         }
         #endregion
         #endregion
@@ -76,16 +84,22 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                 int proid=0;
                 double price = 0;
                 double Money=0;
-                sql = "select yx_reuserid,yx_sumprice,YX_Proid from YX_OrderForm where yx_id=" + orderid + "";
+                int start = 0;
+                sql = "select yx_reuserid,yx_sumprice,YX_Proid,yx_orderstart from YX_OrderForm where yx_id=" + orderid + "";
                 SqlDataReader dr = Exsql.Re_dr(sql);
                 if(dr.Read())
                 {
                     reid=Convert.ToInt32(dr["yx_reuserid"].ToString());
                     price=Convert.ToDouble(dr["yx_sumprice"].ToString());
                     proid=Convert.ToInt32(dr["YX_Proid"].ToString());
+                    start = Convert.ToInt32(dr["yx_orderstart"]);
                 }
                 dr.Close();
-                if (userid == reid)
+                if (start > 1)
+                {
+                    ChangeHope.ChangeHope_fc.Show_Msg("此笔交易的当前状态不能进行此操作", "Pay_state_info.aspx?orderid=" + orderid + "&YX_proID=" + proid + "");
+                }
+                else if (userid == reid)
                 {
 
                     sql = "select yx_money from YX_UserInfo where yx_userid=" + userid + "";
@@ -128,15 +142,21 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
             {
                 int reid = 0;
                 int proid = 0;
-                sql = "select yx_reuserid,YX_Proid from YX_OrderForm where yx_id=" + orderid + "";
+                int start = 0;
+                sql = "select yx_reuserid,YX_Proid,yx_orderstart from YX_OrderForm where yx_id=" + orderid + "";
                 SqlDataReader dr = Exsql.Re_dr(sql);
                 if (dr.Read())
                 {
                     reid = Convert.ToInt32(dr["yx_reuserid"].ToString());
                     proid = Convert.ToInt32(dr["YX_Proid"].ToString());
+                    start = Convert.ToInt32(dr["yx_orderstart"]);
                 }
                 dr.Close();
-                if (userid == reid)
+                if (start > 1)
+                {
+                    ChangeHope.ChangeHope_fc.Show_Msg("此笔交易的当前状态不能进行此操作", "Pay_state_info.aspx?orderid=" + orderid + "&YX_proID=" + proid + "");
+                }
+                else if (userid == reid)
                 {
 
                     sql = "update YX_OrderForm set yx_zfType=1,YX_OrderStart=2 where YX_ID=" + orderid + "";
@@ -170,15 +190,21 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
             {
                 int reid = 0;
                 int proid = 0;
-                sql = "select YX_userid,YX_Proid from YX_OrderForm where yx_id=" + orderid + "";
+                int start = 0;
+                sql = "select YX_userid,YX_Proid,yx_orderstart from YX_OrderForm where yx_id=" + orderid + "";
                 SqlDataReader dr = Exsql.Re_dr(sql);
                 if (dr.Read())
                 {
                     reid = Convert.ToInt32(dr["YX_userid"].ToString());
                     proid = Convert.ToInt32(dr["YX_Proid"].ToString());
+                    start = Convert.ToInt32(dr["yx_orderstart"]);
                 }
                 dr.Close();
-                if (userid == reid)
+                if (start != 2)
+                {
+                    ChangeHope.ChangeHope_fc.Show_Msg("此笔交易的当前状态不能进行此操作", "Pay_state_info.aspx?orderid=" + orderid + "&YX_proID=" + proid + "&usertype=" + usertype.ToString() + "");
+                }
+                else if (userid == reid)
                 {
 
                     sql = "update YX_OrderForm set YX_OrderStart=3 where YX_ID=" + orderid + "";
@@ -213,15 +239,21 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
             {
                 int reid=0;
                 int proid=0;
-                sql = "select yx_reuserid,YX_Proid from YX_OrderForm where yx_id=" + orderid + "";
+                int start = 0;
+                sql = "select yx_reuserid,YX_Proid,yx_orderstart from YX_OrderForm where yx_id=" + orderid + "";
                 SqlDataReader dr = Exsql.Re_dr(sql);
                 if(dr.Read())
                 {
                     reid=Convert.ToInt32(dr["yx_reuserid"].ToString());
                     proid=Convert.ToInt32(dr["YX_Proid"].ToString());
+                    start = Convert.ToInt32(dr["yx_orderstart"]);
                 }
                 dr.Close();
-                if (userid == reid)
+                if (start != 3)
+                {
+                    ChangeHope.ChangeHope_fc.Show_Msg("此笔交易的当前状态不能进行此操作", "Pay_state_info.aspx?orderid=" + orderid + "&YX_proID=" + proid + "");
+                }
+                else if (userid == reid)
                 {
 
                     sql = "update YX_OrderForm set YX_OrderStart=4 where YX_ID=" + orderid + "";
@@ -251,14 +283,30 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         #region 判断结束
         else if (falg == "end")
         {
-            sql = "select yx_proid,yx_sumcount,YX_userid,YX_reuserid from yx_orderform where yx_id=" + orderid.ToString();
+            sql = "select yx_proid,yx_sumcount,YX_userid,YX_reuserid,yx_orderstart from yx_orderform where yx_id=" + orderid.ToString();
             SqlDataReader dr = Exsql.Re_dr(sql);
-            dr.Read();
+            if (!dr.Read())
+            {
+                dr.Close();
+                ChangeHope.ChangeHope_fc.Show_Msg("参数错误");
+                return;
+            }
             int proid = Convert.ToInt32(dr[0]);
             int sumcount = Convert.ToInt32(dr[1]);
             int reid = Convert.ToInt32(dr["YX_reuserid"]);
             int userid = Convert.ToInt32(dr["YX_userid"]);
+            int start = Convert.ToInt32(dr["yx_orderstart"]);
             dr.Close();
+            if (this.userid != userid && this.userid != reid)
+            {
+                ChangeHope.ChangeHope_fc.Show_Msg("你不是买家或卖家无权改变状态");
+                return;
+            }
+            if (start != 4)
+            {
+                ChangeHope.ChangeHope_fc.Show_Msg("此笔交易的当前状态不能进行此操作", "Pay_state_info.aspx?orderid=" + orderid + "&YX_proID=" + proid + "");
+                return;
+            }
             Exsql.YX_ExecSql("update yx_orderform set yx_orderstart=5 where yx_id=" + orderid.ToString());
             //卖家和买家信誉度添加
             Exsql.YX_ExecSql("update YX_UserInfo set YX_credit=YX_credit+" + System.Configuration.ConfigurationManager.AppSettings["SellerCreditStanding"].ToString() + @" where YX_UserID=" + userid + "");
@@ -275,7 +323,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         SqlDataAdapter myda = new SqlDataAdapter(@"select yx_orderstart from yx_orderForm where yx_id=" + orderid.ToString(), Exsql.con);
         DataSet orderds = new DataSet();
         myda.Fill(orderds);
-        if (orderds.Tables[0].Rows[0]["yx_orderstart"].ToString() == "0")
+        if (orderds.Tables[0].Rows.Count > 0 && orderds.Tables[0].Rows[0]["yx_orderstart"].ToString() == "0")
         {
             Exsql.Executesql("update yx_orderForm set yx_orderstart=1 where yx_id=" + orderid.ToString());
         }
@@ -301,14 +349,17 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
             action = Request["action"].ToString();
             if (action == "close")
             {
-                sql = "select yx_proid,yx_sumcount from yx_orderform where yx_id=" + orderid.ToString();
+                sql = "select yx_proid,yx_sumcount,yx_orderstart,yx_userid,yx_reuserid from yx_orderform where yx_id=" + orderid.ToString();
                 SqlDataReader dr = Exsql.Re_dr(sql);
-                dr.Read();
-                int proid = Convert.ToInt32(dr[0]);
-                int sumcount = Convert.ToInt32(dr[1]);
+                if (dr.Read() && Convert.ToInt32(dr[2]) == 1 && (userid == Convert.ToInt32(dr[3]) || userid == Convert.ToInt32(dr[4])))
+                {
+                    int proid = Convert.ToInt32(dr[0]);
+                    int sumcount = Convert.ToInt32(dr[1]);
+                    dr.Close();
+                    Exsql.YX_ExecSql("update yx_product set yx_kcnum =yx_kcnum+" + sumcount.ToString() + ",yx_xsnum=yx_xsnum-" + sumcount.ToString() + " where yx_id=" + proid.ToString());
+                    Exsql.YX_ExecSql("update yx_orderForm set yx_orderstart=6 where yx_id=" + orderid.ToString() + "");
+                }
                 dr.Close();
-                Exsql.YX_ExecSql("update yx_product set yx_kcnum =yx_kcnum+" + sumcount.ToString() + ",yx_xsnum=yx_xsnum-" + sumcount.ToString() + " where yx_id=" + proid.ToString());
-                Exsql.YX_ExecSql("update yx_orderForm set yx_orderstart=6 where yx_id=" + orderid.ToString() + "");
             }
         }
         #endregion
@@ -332,7 +383,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         System.Text.StringBuilder proinfo = new System.Text.StringBuilder();
         string tdrow = "";
         string daddr = "";
-        if (mydt.Rows.Count > 0)
+        if (mydt.Rows.Count > 0 && (userid == Convert.ToInt32(mydt.Rows[0]["yx_userid"]) || userid == Convert.ToInt32(mydt.Rows[0]["yx_reuserid"])))
         {
             DataRow dr = mydt.Rows[0];
             proinfo.Append("<TABLE width='100%' height=269 border=0 cellPadding=0 cellSpacing=0><TBODY>");
@@ -511,10 +562,10 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                         SqlDataReader mydr = Exsql.Re_dr(sqll);
                         if (mydr.Read())
                         {
-                            fhsj = mydr["yx_fhsj"].ToString();
-                            dhsj = mydr["yx_dhsj"].ToString();
-                            ydgs = mydr["yx_ydgs"].ToString();
-                            lxfs = mydr["yx_lxfs"].ToString();
+                            fhsj = Server.HtmlEncode(mydr["yx_fhsj"].ToString());
+                            dhsj = Server.HtmlEncode(mydr["yx_dhsj"].ToString());
+                            ydgs = Server.HtmlEncode(mydr["yx_ydgs"].ToString());
+                            lxfs = Server.HtmlEncode(mydr["yx_lxfs"].ToString());
                         }
                         mydr.Close();
 
@@ -557,9 +608,11 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         }
         else
         {
+            Exsql.Close();
             ChangeHope.ChangeHope_fc.Show_Msg("参数错误");
             Response.End();
         }
+        Exsql.Close();
         #endregion
         string ss = "";
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
@@ -926,7 +979,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                         zxzf += "<tr><td bgcolor=#FFFFFF><div class='font14 b' style='BACKGROUND: url(../images/pay_btn_show.gif) no-repeat center 50%; COLOR: #fff; PADDING-TOP: 10px; HEIGHT: 25px; TEXT-ALIGN: center'>交易完成</div></td></tr>";
                     }
                 }
-                if (cod == 5)
+                else if (cod == 5)
                 {
                     if (start == 1)
                     {
@@ -945,7 +998,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                         zxzf += "<tr><td bgcolor=#FFFFFF><div class='font14 b' style='BACKGROUND: url(../images/pay_btn_show.gif) no-repeat center 50%; COLOR: #fff; PADDING-TOP: 10px; HEIGHT: 25px; TEXT-ALIGN: center'>交易完成</div></td></tr>";
                     }
                 }
-                if (cod == 6)
+                else if (cod == 6)
                 {
                     if (start == 1)
                     {
@@ -1122,7 +1175,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
     }
     private cfttype PayType()
     {
-        string selectpay = "Select * from YX_Onlinepayment where YX_HankOk=1 and YX_userid=(select YX_userid from YX_OrderForm where YX_ID=" + pro_id + ")";
+        string selectpay = "Select * from YX_Onlinepayment where YX_HankOk=1 and YX_userid=(select YX_userid from YX_OrderForm where YX_ID=" + orderid + ")";
         SqlDataReader dr = Exsql.Re_dr(selectpay);
         string cftuser = "";
         string cftkey = "";
