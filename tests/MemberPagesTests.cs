@@ -20,7 +20,7 @@ public class MemberPagesTests
     {
         int mine = Mark(_member.id, "华为");
         int gone = Mark(_member.id, "小米");
-        Mark(Site.NewMember().id, "别人的");
+        int others = Mark(Site.NewMember().id, "别人的");
         Site site = await SignedIn();
 
         string list = await site.Get("VipUser/UserDetail.aspx");
@@ -36,6 +36,12 @@ public class MemberPagesTests
 
         Assert.DoesNotContain("小米", await site.Get("VipUser/UserDetail.aspx?Flag=Del&YX_ID=" + gone));
         Assert.Equal(0L, Site.Scalar("select count(*) from yx_mark where yx_id=@p0", gone));
+
+        string foreign = await site.Get("VipUser/UserDetail.aspx?Flag=edit&YX_ID=" + others);
+        Assert.DoesNotContain("别人的", foreign);
+        await site.PostBack("VipUser/UserDetail.aspx?Flag=edit&YX_ID=" + others, foreign, ("TextBox1", "荣耀"), ("Button1", "修改"));
+        await site.Get("VipUser/UserDetail.aspx?Flag=Del&YX_ID=" + others);
+        Assert.Equal("别人的", Site.Scalar("select yx_name from yx_mark where yx_id=@p0", others));
     }
 
     [Fact]

@@ -22,12 +22,14 @@ public partial class VipUser_BatchInduction :System.Web.UI.Page
     }
     protected void Button1_Click(object sender, EventArgs e)
     {
-        if (File1.PostedFile != null)
+        if (File1.PostedFile != null && File1.PostedFile.ContentLength > 0)
         {
-            Random myrad = new Random(1);
+            Random myrad = new Random();
             string filename = DateTime.Now.Date.ToString("yyyyMMdd") + DateTime.Now.ToLongTimeString().Replace(":", "") + myrad.Next(9999).ToString()+".xls";
 
             File1.Accept = "application/octet-stream,application/vnd.ms-excel";//规定上传的文件
+            YX_sql sql = new YX_sql();
+            SqlConnection conn = sql.con;
 
             try
             {
@@ -47,6 +49,8 @@ public partial class VipUser_BatchInduction :System.Web.UI.Page
                     //添加到数据中
 
                     int totalrowcount = ds.Tables["[Sheet1$]"].Rows.Count;
+                    conn.Open();
+                    SqlTransaction tran = conn.BeginTransaction();//全部行导入或一行也不导入
 
                     for (int i = 0; i < totalrowcount; i++)
                     {
@@ -251,14 +255,11 @@ public partial class VipUser_BatchInduction :System.Web.UI.Page
                         parameters[43].Value = yx_sstart;
                         parameters[44].Value = YX_zt;
 
-                        YX_sql sql = new YX_sql();
-                        SqlConnection conn = sql.con;
-                        conn.Open();
-                        SqlCommand cmd = new SqlCommand(strSql.ToString(), conn);
+                        SqlCommand cmd = new SqlCommand(strSql.ToString(), conn, tran);
                         AttachParameters(cmd, parameters);
                         cmd.ExecuteNonQuery();
-                        conn.Close();
                     }
+                    tran.Commit();
 
 
                 }
@@ -267,6 +268,10 @@ public partial class VipUser_BatchInduction :System.Web.UI.Page
             catch (Exception err)
             {
                 throw err;
+            }
+            finally
+            {
+                conn.Close();
             }
 
         }

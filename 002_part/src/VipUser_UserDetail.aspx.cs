@@ -17,6 +17,11 @@ public partial class UserDetail : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
+        if (Request.Cookies[CHP.ProductPages.ProductCMS.GetCookieName()] == null)//判断是否登陆
+        {
+            ChangeHope.ChangeHope_fc.Show_Msg("请先登录", "../default.aspx");
+            Response.End();
+        }
         Panel1.Visible = false;
         string Flag = Request["Flag"];
         if (!IsPostBack)
@@ -29,8 +34,11 @@ public partial class UserDetail : System.Web.UI.Page
                 Panel1.Visible = true;
 
                 Label1.Text = Request["YX_ID"];
-                sql = "select m.yx_id,p.yx_classname,m.yx_classid,m.yx_name from yx_mark as m inner join yx_productclass as p on m.yx_classid=p.yx_id where m.yx_id=" + Convert.ToInt32(Request["YX_ID"]) + "";
-                SqlDataReader sqldr = Exsql.Re_dr(sql);
+                sql = "select m.yx_id,p.yx_classname,m.yx_classid,m.yx_name from yx_mark as m inner join yx_productclass as p on m.yx_classid=p.yx_id where m.yx_id=" + Convert.ToInt32(Request["YX_ID"]) + " and m.yx_userid=@userid";
+                SqlCommand cmd = new SqlCommand(sql, Exsql.con);
+                cmd.Parameters.AddWithValue("@userid", top_vip1.user_id);
+                Exsql.Open();
+                SqlDataReader sqldr = cmd.ExecuteReader();
                 if (sqldr.Read())
                 {
                     Label2.Text = sqldr["yx_classname"].ToString();
@@ -43,8 +51,11 @@ public partial class UserDetail : System.Web.UI.Page
             }
             else if (Flag == "Del")
             {
-                sql = "delete from yx_mark where yx_id='" + Convert.ToInt32(Request["YX_ID"]) + "' ";
-                Exsql.Executesql(sql);
+                sql = "delete from yx_mark where yx_id='" + Convert.ToInt32(Request["YX_ID"]) + "' and yx_userid=@userid";
+                SqlCommand cmd = new SqlCommand(sql, Exsql.con);
+                cmd.Parameters.AddWithValue("@userid", top_vip1.user_id);
+                Exsql.Open();
+                cmd.ExecuteNonQuery();
             }
 
         }
@@ -72,8 +83,11 @@ public partial class UserDetail : System.Web.UI.Page
 
     protected void Button1_Click(object sender, EventArgs e)
     {
-        sql = "update YX_Mark set yx_name='" + TextBox1.Text.Trim().ToString().Replace("'", "''") + "' where yx_id='" + Label1.Text.Trim().ToString().Replace("'", "''") + "'";
-        Exsql.Executesql(sql);
+        sql = "update YX_Mark set yx_name='" + TextBox1.Text.Trim().ToString().Replace("'", "''") + "' where yx_id='" + Label1.Text.Trim().ToString().Replace("'", "''") + "' and yx_userid=@userid";
+        SqlCommand cmd = new SqlCommand(sql, Exsql.con);
+        cmd.Parameters.AddWithValue("@userid", top_vip1.user_id);
+        Exsql.Open();
+        cmd.ExecuteNonQuery();
         ChangeHope.ChangeHope_fc.Show_Msg("操作成功", "Userpall.aspx");
     }
     public string Ret_stat(string name)
