@@ -109,6 +109,16 @@ public class EditSellTests
         Assert.NotEqual(old, pic);
         Assert.True(File.Exists(Path.Combine(Site.Root, pic)));
         Assert.False(File.Exists(Path.Combine(Site.Root, old)));
+
+        string others = "YX_UpFile/Small/others" + _product + ".jpg", card = "YX_UpFile/Usercard/card" + _product + ".jpg";
+        Directory.CreateDirectory(Path.Combine(Site.Root, "YX_UpFile/Usercard"));
+        File.WriteAllBytes(Path.Combine(Site.Root, others), new byte[] { 1 });
+        File.WriteAllBytes(Path.Combine(Site.Root, card), new byte[] { 1 });
+        await site.PostFile(Page, page, "photo", "new.gif", new byte[] { 0x47, 0x49, 0x46 }, Form.Append(("hidpic", others)).ToArray());
+        Assert.True(File.Exists(Path.Combine(Site.Root, others)));
+        Site.Exec("update YX_Product set YX_Spic=@p0 where yx_id=@p1", card, _product);
+        await site.PostFile(Page, page, "photo", "new.gif", new byte[] { 0x47, 0x49, 0x46 }, Form.Append(("hidpic", card)).ToArray());
+        Assert.True(File.Exists(Path.Combine(Site.Root, card)));
     }
 
     [Fact]

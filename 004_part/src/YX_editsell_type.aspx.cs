@@ -135,7 +135,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
             dwPriceToAdd.Text = dr["YX_projjfd"].ToString();
             if (dr["yx_shopclassid"] != null || dr["yx_shopclassid"] != "")
             {
-                Shopclass1.checkid = Convert.ToInt32(dr["yx_shopclassid"]);
+                Shopclass1.checkid = dr["yx_shopclassid"] == DBNull.Value ? 0 : Convert.ToInt32(dr["yx_shopclassid"]);
                 hidpic.Value = dr["yx_spic"].ToString();
                 Label1.Text = dr["yx_num"].ToString();              
             }
@@ -143,11 +143,11 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
             yhdyf = Convert.ToInt32(dr["yx_yhdyf"]);          
             Shopclass1.userid = top_vip1.user_id;
 
-            if (dr["yx_sf"] != null && dr["yx_cs"] != "")
+            if (dr["yx_sf"] != null && dr["yx_sf"].ToString() != "")
             {
                 sf = Convert.ToInt32(dr["yx_sf"]);
             }
-            if (dr["yx_cs"] != null && dr["yx_cs"] != "")
+            if (dr["yx_cs"] != null && dr["yx_cs"].ToString() != "")
             {
                 city = Convert.ToInt32(dr["yx_cs"]);
             }
@@ -191,7 +191,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
                 moreclassid = ppid;
             }
             YXProsxid = dr["YX_Prosxid"].ToString();
-            if (dr["yX_pinpai"] != null && dr["yX_pinpai"] != "")
+            if (dr["yX_pinpai"] != null && dr["yX_pinpai"].ToString() != "")
             {
                 pinpai = Convert.ToInt32(dr["yX_pinpai"]);
             }
@@ -588,8 +588,14 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
                 {
                     webRoot += System.IO.Path.DirectorySeparatorChar;
                 }
-                string oldPic = System.IO.Path.GetFullPath(Server.MapPath("~") + Request["hidpic"].ToString());
-                if (oldPic.StartsWith(webRoot, StringComparison.OrdinalIgnoreCase))
+                SqlCommand picCmd = new SqlCommand("select yx_spic from yx_product where yx_id=@yx_id and yx_userid=@yx_userid", Exc_sql.con);
+                picCmd.Parameters.AddWithValue("@yx_id", id);
+                picCmd.Parameters.AddWithValue("@yx_userid", userid);
+                Exc_sql.Open();
+                string ownPic = Convert.ToString(picCmd.ExecuteScalar());
+                Exc_sql.Close();
+                string oldPic = System.IO.Path.GetFullPath(Server.MapPath("~") + ownPic);
+                if (oldPic.StartsWith(System.IO.Path.Combine(webRoot, "YX_UpFile", "Small") + System.IO.Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                 {
                     System.IO.File.Delete(oldPic);
                 }
@@ -607,7 +613,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         Pro.YXUserid = userid;
         Pro.YXClass = proclassid;
         Pro.YXProductName = prohhys;
-        Pro.YXEMS = Convert.ToDouble(Convert.ToSingle(dwEMSMailPrice.Text.Trim()));
+        Pro.YXEMS = Convert.ToDouble(dwEMSMailPrice.Text.Trim());
         Pro.YXProsxid = prosx;
         Pro.YXproskin = skinstyle;
         Pro.YXPinPai = propp;
@@ -637,10 +643,12 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         }
         catch (Exception Mye)
         {
-            throw new Exception(Mye.Message);
+            throw new Exception(Mye.Message, Mye);
         }
-       
-        Pro.Close();
+        finally
+        {
+            Pro.Close();
+        }
         panel3.Visible = true;
         insertpro.Visible = false;
         HyperLink2.NavigateUrl = "../showproduct.aspx?yx_mid=" + id + "";

@@ -111,8 +111,14 @@ public partial class Admin_Matches_YX_OnlineHK : System.Web.UI.Page
             "YX_HankOk=" + int_shi + "," +
             "YX_AdiUser='" + ChangeHope.ChangeHope_fc.newstr(TextBox7.Text) + "' where YX_ID=2";
         SqlCommand cmd = new SqlCommand(sql);
-        Exsql.YX_ExecSql(sql);
-        Exsql.Close();
+        try
+        {
+            Exsql.YX_ExecSql(sql);
+        }
+        finally
+        {
+            Exsql.Close();
+        }
         ChangeHope.ChangeHope_fc.Show_Msg("操作成功！", "YX_OnlineHK.aspx");
     }
     protected void Button2_Click(object sender, EventArgs e)
@@ -133,8 +139,14 @@ public partial class Admin_Matches_YX_OnlineHK : System.Web.UI.Page
             "YX_HankXX='" + ChangeHope.ChangeHope_fc.newstr(TextBox6.Text) + "'," +
             "YX_HankOk=" + int_shi + " where YX_ID=11";
         SqlCommand cmd = new SqlCommand(sql);
-        Exsql.YX_ExecSql(sql);
-        Exsql.Close();
+        try
+        {
+            Exsql.YX_ExecSql(sql);
+        }
+        finally
+        {
+            Exsql.Close();
+        }
         ChangeHope.ChangeHope_fc.Show_Msg("操作成功！", "YX_OnlineHK.aspx");
     }
     protected void Button3_Click(object sender, EventArgs e)
@@ -157,8 +169,14 @@ public partial class Admin_Matches_YX_OnlineHK : System.Web.UI.Page
             "YX_AdiUser='" + ChangeHope.ChangeHope_fc.newstr(TextBox11.Text) + "'," +
             "YX_HankOk=" + int_shi + " where YX_ID=1";
         SqlCommand cmd = new SqlCommand(sql);
-        Exsql.YX_ExecSql(sql);
-        Exsql.Close();
+        try
+        {
+            Exsql.YX_ExecSql(sql);
+        }
+        finally
+        {
+            Exsql.Close();
+        }
         ChangeHope.ChangeHope_fc.Show_Msg("操作成功！", "YX_OnlineHK.aspx");
 
     }
