@@ -63,7 +63,7 @@ namespace ChangeHope
         }
 
         /// <summary>QQ联系链接</summary>
-        public string dis_userQQ(int qq)
+        public string dis_userQQ(long qq)
         {
             return "<a target=_blank href='http://wpa.qq.com/msgrd?v=3&uin=" + qq + "&site=qq&menu=yes'>QQ:" + qq + "</a>";
         }

@@ -32,12 +32,13 @@ public class PayStateInfoTests
     public async Task Show_GivesTheOrderToItsBuyer_AndMovesStateZeroToOne()
     {
         int order = NewOrder(0);
+        Site.Exec("update yx_userinfo set yx_userqq='2876543210' where yx_userid=@p0", _seller.id);
         string page = await (await As(_buyer)).Get(Url(order));
         Assert.Contains("红茶", page);
         Assert.Contains("DD" + _product, page);
         Assert.Contains("款到发货", page);
         Assert.Contains("6222001", page);
-        Assert.Contains(_seller.name + "(12345)", page);
+        Assert.Contains(_seller.name + "(2876543210)", page);
         Assert.Contains("李收&nbsp;&nbsp;北京路1号", page);
         Assert.Contains("falg=otherpay", page);
         Assert.Equal(1, State(order));

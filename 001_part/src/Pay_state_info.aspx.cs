@@ -1159,7 +1159,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
             str += "(" + dr["yx_userqq"].ToString() + ")";
             if (dr["yx_userqq"].ToString() != null && dr["yx_userqq"].ToString() != "")
             {
-                str += cms.dis_userQQ(Convert.ToInt32(dr["yx_userqq"]));
+                str += cms.dis_userQQ(Convert.ToInt64(dr["yx_userqq"]));
             }
         }
         return str;
