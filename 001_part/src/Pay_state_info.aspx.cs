@@ -311,7 +311,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
             //卖家和买家信誉度添加
             Exsql.YX_ExecSql("update YX_UserInfo set YX_credit=YX_credit+" + System.Configuration.ConfigurationManager.AppSettings["SellerCreditStanding"].ToString() + @" where YX_UserID=" + userid + "");
             Exsql.YX_ExecSql("update YX_UserInfo set YX_bcredit=YX_bcredit+" + System.Configuration.ConfigurationManager.AppSettings["BuyerCreditStanding"].ToString() + @" where YX_UserID=" + reid + "");
-           
+            Exsql.Close();
             ChangeHope.ChangeHope_fc.Show_Msg("此笔交易已成功完成", "Pay_state_info.aspx?orderid=" + orderid + "&YX_proID=" + proid + "");
             return;
         }
