@@ -1,1 +1,1 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/003_part/src/Image.aspx.cs" Inherits="Include_Image" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="Image.aspx.cs" Inherits="Include_Image" %>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/002_part/src/VipUser_BatchInduction.aspx.cs" Inherits="VipUser_BatchInduction" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="BatchInduction.aspx.cs" Inherits="VipUser_BatchInduction" %>
 <%@ Register Src="top_vip.ascx" TagName="top_vip" TagPrefix="uc1" %>
 <!DOCTYPE html>
 <html>

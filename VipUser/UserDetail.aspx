@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/002_part/src/VipUser_UserDetail.aspx.cs" Inherits="UserDetail" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="UserDetail.aspx.cs" Inherits="UserDetail" %>
 <%@ Register Src="top_vip.ascx" TagName="top_vip" TagPrefix="uc1" %>
 <!DOCTYPE html>
 <html>

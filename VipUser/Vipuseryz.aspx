@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/002_part/src/VipUser_Vipuseryz.aspx.cs" Inherits="Vipuser_Vipuseryz" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="Vipuseryz.aspx.cs" Inherits="Vipuser_Vipuseryz" %>
 <!DOCTYPE html>
 <html>
 <head>

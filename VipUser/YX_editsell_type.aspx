@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/004_part/src/YX_editsell_type.aspx.cs" Inherits="VipUser_YX_editsell_type" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="YX_editsell_type.aspx.cs" Inherits="VipUser_YX_editsell_type" %>
 <%@ Register Src="top_vip.ascx" TagName="top_vip" TagPrefix="uc1" %>
 <%@ Register Src="Shopclass.ascx" TagName="Shopclass" TagPrefix="uc1" %>
 <!DOCTYPE html>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/002_part/src/VipUser_violation_commodity.aspx.cs" Inherits="VipUser_violation_commodity" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="violation_commodity.aspx.cs" Inherits="VipUser_violation_commodity" %>
 <%@ Register Src="top_vip.ascx" TagName="top_vip" TagPrefix="uc1" %>
 <%@ Register TagPrefix="cc1" Namespace="Standny.WebControls" Assembly="Standny.WebControls" %>
 <!DOCTYPE html>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/005_part/src/YX_OnlineHK.aspx.cs" Inherits="Admin_Matches_YX_OnlineHK" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="YX_OnlineHK.aspx.cs" Inherits="Admin_Matches_YX_OnlineHK" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
