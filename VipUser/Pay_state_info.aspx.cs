@@ -20,15 +20,13 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
     ChangeHope.YX_sql Exsql = new ChangeHope.YX_sql();
     private int pro_id = Convert.ToInt32(System.Web.HttpContext.Current.Request["YX_proID"]);
 
-    private int id = Convert.ToInt32(System.Web.HttpContext.Current.Request["YX_proID"]);
-
     private int orderid = Convert.ToInt32(System.Web.HttpContext.Current.Request["orderid"]);
 
 
     public int userid;
 
     public int usertype;
-    private string falg = "";
+    private string flag = "";
     private string sql = "";
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -69,13 +67,12 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         }
         #endregion
         #endregion
-        orderid = Convert.ToInt32(System.Web.HttpContext.Current.Request["orderid"]);
-        falg = System.Web.HttpContext.Current.Request["falg"];
+        flag = Request["falg"];
         //**************************
         //***      官方担保      ***
         //**************************
         #region 判断官方担保
-        if (falg == "update")
+        if (flag == "update")
         {
             Exsql.Open();
             try
@@ -89,9 +86,9 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                 SqlDataReader dr = Exsql.Re_dr(sql);
                 if(dr.Read())
                 {
-                    reid=Convert.ToInt32(dr["yx_reuserid"].ToString());
-                    price=Convert.ToDouble(dr["yx_sumprice"].ToString());
-                    proid=Convert.ToInt32(dr["YX_Proid"].ToString());
+                    reid=Convert.ToInt32(dr["yx_reuserid"]);
+                    price=Convert.ToDouble(dr["yx_sumprice"]);
+                    proid=Convert.ToInt32(dr["YX_Proid"]);
                     start = Convert.ToInt32(dr["yx_orderstart"]);
                 }
                 dr.Close();
@@ -135,7 +132,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         //***      非线上支付   ***
         //**************************
         #region 判断非线上支付
-        else if (falg == "otherpay")
+        else if (flag == "otherpay")
         {
             Exsql.Open();
             try
@@ -147,8 +144,8 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                 SqlDataReader dr = Exsql.Re_dr(sql);
                 if (dr.Read())
                 {
-                    reid = Convert.ToInt32(dr["yx_reuserid"].ToString());
-                    proid = Convert.ToInt32(dr["YX_Proid"].ToString());
+                    reid = Convert.ToInt32(dr["yx_reuserid"]);
+                    proid = Convert.ToInt32(dr["YX_Proid"]);
                     start = Convert.ToInt32(dr["yx_orderstart"]);
                 }
                 dr.Close();
@@ -183,7 +180,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         //***      卖家发货      ***
         //**************************
         #region 判断卖家发货
-        else if (falg == "send")
+        else if (flag == "send")
         {
             Exsql.Open();
             try
@@ -195,8 +192,8 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                 SqlDataReader dr = Exsql.Re_dr(sql);
                 if (dr.Read())
                 {
-                    reid = Convert.ToInt32(dr["YX_userid"].ToString());
-                    proid = Convert.ToInt32(dr["YX_Proid"].ToString());
+                    reid = Convert.ToInt32(dr["YX_userid"]);
+                    proid = Convert.ToInt32(dr["YX_Proid"]);
                     start = Convert.ToInt32(dr["yx_orderstart"]);
                 }
                 dr.Close();
@@ -232,7 +229,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         //***      买家收货      ***
         //**************************
         #region 判断买家收货
-        else if (falg == "rel")
+        else if (flag == "rel")
         {
             Exsql.Open();
             try
@@ -244,8 +241,8 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                 SqlDataReader dr = Exsql.Re_dr(sql);
                 if(dr.Read())
                 {
-                    reid=Convert.ToInt32(dr["yx_reuserid"].ToString());
-                    proid=Convert.ToInt32(dr["YX_Proid"].ToString());
+                    reid=Convert.ToInt32(dr["yx_reuserid"]);
+                    proid=Convert.ToInt32(dr["YX_Proid"]);
                     start = Convert.ToInt32(dr["yx_orderstart"]);
                 }
                 dr.Close();
@@ -281,7 +278,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         //***      结束      ***
         //**********************
         #region 判断结束
-        else if (falg == "end")
+        else if (flag == "end")
         {
             sql = "select yx_proid,yx_sumcount,YX_userid,YX_reuserid,yx_orderstart from yx_orderform where yx_id=" + orderid.ToString();
             SqlDataReader dr = Exsql.Re_dr(sql);
@@ -294,10 +291,10 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
             int proid = Convert.ToInt32(dr[0]);
             int sumcount = Convert.ToInt32(dr[1]);
             int reid = Convert.ToInt32(dr["YX_reuserid"]);
-            int userid = Convert.ToInt32(dr["YX_userid"]);
+            int sellerid = Convert.ToInt32(dr["YX_userid"]);
             int start = Convert.ToInt32(dr["yx_orderstart"]);
             dr.Close();
-            if (this.userid != userid && this.userid != reid)
+            if (userid != sellerid && userid != reid)
             {
                 ChangeHope.ChangeHope_fc.Show_Msg("你不是买家或卖家无权改变状态");
                 return;
@@ -309,8 +306,8 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
             }
             Exsql.YX_ExecSql("update yx_orderform set yx_orderstart=5 where yx_id=" + orderid.ToString());
             //卖家和买家信誉度添加
-            Exsql.YX_ExecSql("update YX_UserInfo set YX_credit=YX_credit+" + System.Configuration.ConfigurationManager.AppSettings["SellerCreditStanding"].ToString() + @" where YX_UserID=" + userid + "");
-            Exsql.YX_ExecSql("update YX_UserInfo set YX_bcredit=YX_bcredit+" + System.Configuration.ConfigurationManager.AppSettings["BuyerCreditStanding"].ToString() + @" where YX_UserID=" + reid + "");
+            Exsql.YX_ExecSql("update YX_UserInfo set YX_credit=YX_credit+" + ConfigurationManager.AppSettings["SellerCreditStanding"] + " where YX_UserID=" + sellerid + "");
+            Exsql.YX_ExecSql("update YX_UserInfo set YX_bcredit=YX_bcredit+" + ConfigurationManager.AppSettings["BuyerCreditStanding"] + " where YX_UserID=" + reid + "");
             Exsql.Close();
             ChangeHope.ChangeHope_fc.Show_Msg("此笔交易已成功完成", "Pay_state_info.aspx?orderid=" + orderid + "&YX_proID=" + proid + "");
             return;
@@ -320,7 +317,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         //***      准备修改的状态      ***
         //*******************************
         #region 判断修改状态的状态
-        SqlDataAdapter myda = new SqlDataAdapter(@"select yx_orderstart from yx_orderForm where yx_id=" + orderid.ToString(), Exsql.con);
+        SqlDataAdapter myda = new SqlDataAdapter("select yx_orderstart from yx_orderForm where yx_id=" + orderid.ToString(), Exsql.con);
         DataSet orderds = new DataSet();
         myda.Fill(orderds);
         if (orderds.Tables[0].Rows.Count > 0 && orderds.Tables[0].Rows[0]["yx_orderstart"].ToString() == "0")
@@ -346,7 +343,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         #region 判断用户动作
         if (Request["action"] != null && Request["action"] != "")
         {
-            action = Request["action"].ToString();
+            action = Request["action"];
             if (action == "close")
             {
                 sql = "select yx_proid,yx_sumcount,yx_orderstart,yx_userid,yx_reuserid from yx_orderform where yx_id=" + orderid.ToString();
@@ -373,10 +370,10 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         #region 读取订单信息
         sql = "select * from YX_OrderForm where yx_id=" + orderid.ToString() + "";
         ChangeHope.YX_sql.YX_ProceducreParameter[] paras = new ChangeHope.YX_sql.YX_ProceducreParameter[1];
-        paras[0].L_dbtPType = System.Data.SqlDbType.VarChar;
+        paras[0].L_dbtPType = SqlDbType.VarChar;
         paras[0].L_iPSize = 500;
         paras[0].L_obPValue = sql;
-        paras[0].L_pdDirection = System.Data.ParameterDirection.Input;
+        paras[0].L_pdDirection = ParameterDirection.Input;
         paras[0].L_strPName = "@str";
         DataSet ds = Exsql.YX_PROCEDURE_DataSet("ShowSql", paras);
         DataTable mydt = ds.Tables[0];
@@ -421,17 +418,16 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
             if (usertype == 0)
             {
                 tdrow = "<tr><td bgcolor='#FFFFFF'>&nbsp;您已经在 " + dr["yx_orderdate"] + " 下单.</td></tr>";
-                tdrow += zxzf(Convert.ToInt32(dr["yx_proid"]), Convert.ToInt32(dr["yx_orderstart"]), dr["yx_zfborderid"].ToString(), Convert.ToInt32(dr["yx_zfType"].ToString()));
+                tdrow += zxzf(Convert.ToInt32(dr["yx_proid"]), Convert.ToInt32(dr["yx_orderstart"]), dr["yx_zfborderid"].ToString(), Convert.ToInt32(dr["yx_zfType"]));
             }
             else
             {
                 tdrow = "<tr><td bgcolor='#FFFFFF'>&nbsp;下单日期 " + dr["yx_orderdate"] + " .</td></tr>";
-                tdrow += zxzf2(Convert.ToInt32(dr["yx_proid"]), Convert.ToInt32(dr["yx_orderstart"]), dr["yx_zfborderid"].ToString(), Convert.ToInt32(dr["yx_zfType"].ToString()));
+                tdrow += zxzf2(Convert.ToInt32(dr["yx_proid"]), Convert.ToInt32(dr["yx_orderstart"]), dr["yx_zfborderid"].ToString(), Convert.ToInt32(dr["yx_zfType"]));
             }
             tdrow += "<tr><td bgcolor='#FFFFFF'  align=left class=tdhead><b>订单流程</b><font size=\"2px\">【红色表示已执行流程】</font>：<br><br>";
             if (Convert.ToInt32(dr["yx_orderstart"]) == 1)
             {
-                tdrow += "";
                 if (usertype == 1)
                 {
                     tdrow += "×等待买家付款<br>";
@@ -554,12 +550,12 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                     case 3:
                         tdrow += "<tr><td align=center>";
 
-                        string sqll = "select * from yx_postform where yx_orderid=" + orderid.ToString() + "";
+                        string postsql = "select * from yx_postform where yx_orderid=" + orderid.ToString() + "";
                         string fhsj = "";
                         string dhsj = "";
                         string ydgs = "";
                         string lxfs = "";
-                        SqlDataReader mydr = Exsql.Re_dr(sqll);
+                        SqlDataReader mydr = Exsql.Re_dr(postsql);
                         if (mydr.Read())
                         {
                             fhsj = Server.HtmlEncode(mydr["yx_fhsj"].ToString());
@@ -614,20 +610,19 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         }
         Exsql.Close();
         #endregion
-        string ss = "";
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
         ChangeHope.ChangeHope_CMS CmsMaster = new ChangeHope_CMS();
         CHP.Pages.ArticleCMS My_acms = new CHP.Pages.ArticleCMS();
-        ss = CmsMaster.GetAllTag("Pay_state_info");
-        ss = My_acms.GetUserTag(ss);
-        ss = My_acms.ReplaceHtmlTag(ss);
-        ss = CmsMaster.GetUserTag(ss);
-        ss = CmsMaster.ReplaceHtmlTag(ss);
-        ss = CmsMaster.GetStaticTag(ss);
-        ss = ss.Replace("{$YX_OrderInfo$}", proinfo.ToString());
-        ss = ss.Replace("{$YX_czts$}", tdrow.ToString());
-        ss = ss.Replace("{$Hope_Jyzt$}", msginfo.ToString());
-        sb.Append(ss);
+        string html = CmsMaster.GetAllTag("Pay_state_info");
+        html = My_acms.GetUserTag(html);
+        html = My_acms.ReplaceHtmlTag(html);
+        html = CmsMaster.GetUserTag(html);
+        html = CmsMaster.ReplaceHtmlTag(html);
+        html = CmsMaster.GetStaticTag(html);
+        html = html.Replace("{$YX_OrderInfo$}", proinfo.ToString());
+        html = html.Replace("{$YX_czts$}", tdrow);
+        html = html.Replace("{$Hope_Jyzt$}", msginfo);
+        sb.Append(html);
         sb.Replace("{$Hope_Context$}", msginfo);
         sb.Replace("{$Hope_Brand$}", "");
         sb.Replace("{$Hope_Type$}", "商品购买流程");
@@ -641,7 +636,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
     /// </summary>
     public string jyfs()
     {
-        int cod = Exsql.YX_Execint("select yx_jyfs from yx_product where yx_id=" + id.ToString() + "");
+        int cod = Exsql.YX_Execint("select yx_jyfs from yx_product where yx_id=" + pro_id.ToString() + "");
         int gua = Exsql.YX_Execint("select yx_guaopen from YX_WebInfo");
         string jyfs = "";
         if (gua == 0)
@@ -685,7 +680,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
 
     public string jyfss()
     {
-        int cod = Exsql.YX_Execint("select yx_jyfs from yx_product where yx_id=" + id.ToString() + "");
+        int cod = Exsql.YX_Execint("select yx_jyfs from yx_product where yx_id=" + pro_id.ToString() + "");
 
         string jyfs = "";
         if (cod == 1)
@@ -731,7 +726,6 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
             cod = Convert.ToInt32(dr[0]);
         }
         dr.Close();
-        dr.Dispose();
         string zxzf = "";
         string guarzf = "";
         if (gua == 0)
@@ -797,8 +791,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                 {
                     if (start == 1)
                     {
-                        cfttype cfType;
-                        cfType = PayType();
+                        cfttype cfType = PayType();
                         if (cfType == cfttype.Shop)
                             zxzf += "<tr><td bgcolor=#FFFFFF><div class='font14 b' style='BACKGROUND: url(../images/pay_btn_show.gif) no-repeat center 50%; COLOR: #fff; PADDING-TOP: 10px; HEIGHT: 25px; TEXT-ALIGN: center'><a href=../payonline/tenpay_md5/md5_pay.aspx?type=1&id=" + orderid + " target=_blank title=\"(即时到账)\">财付通</a></div>" + guarzf + "</td></tr>";
                         else if (cfType == cfttype.Qq)
@@ -882,8 +875,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                 }
                 else if (cod == 6)
                 {
-                    cfttype cfType;
-                    cfType = PayType();
+                    cfttype cfType = PayType();
                     if (start == 1)
                     {
                         if (cfType == cfttype.Shop)
@@ -936,7 +928,6 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
             cod = Convert.ToInt32(dr[0]);
         }
         dr.Close();
-        dr.Dispose();
         string zxzf = "";
         string guarzf = "";
         if (gua == 0)
@@ -1002,8 +993,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                 {
                     if (start == 1)
                     {
-                        cfttype cfType;
-                        cfType = PayType();
+                        cfttype cfType = PayType();
                         if (cfType == cfttype.Shop)
                             zxzf += "<tr><td bgcolor=#FFFFFF><div class='font14 b' style='BACKGROUND: url(../images/pay_btn_show.gif) no-repeat center 50%; COLOR: #fff; PADDING-TOP: 20px; HEIGHT: 25px; TEXT-ALIGN: center'><a href=../payonline/tenpay_md5/md5_pay.aspx?type=1&id=" + orderid + " target=_blank title=\"(即时到账)\">财付通</a></div>" + guarzf + "</td></tr>";
                         else if (cfType == cfttype.Qq)
@@ -1089,8 +1079,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
                 {
                     if (start == 1)
                     {
-                        cfttype cfType;
-                        cfType = PayType();
+                        cfttype cfType = PayType();
                         if (cfType == cfttype.Shop)
                             zxzf += "<tr><td bgcolor=#FFFFFF><div class='font14 b' style='BACKGROUND: url(../images/pay_btn_show.gif) no-repeat center 50%; COLOR: #fff; PADDING-TOP: 20px; HEIGHT: 25px; TEXT-ALIGN: center'><a href=../payonline/tenpay_md5/md5_pay.aspx?type=1&id=" + orderid + " target=_blank title=\"(即时到账)\">财付通</a></div>" + guarzf + "</td></tr>";
                         else if (cfType == cfttype.Qq)
@@ -1131,8 +1120,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
     {
         Exsql.Open();
         string BankList = "";
-        string sql = "";
-        sql = "select * from yx_bankcard where yx_userid=" + Exsql.YX_Execint("select yx_userid from yx_product where yx_id=" + pro_id + "") + "";
+        string sql = "select * from yx_bankcard where yx_userid=" + Exsql.YX_Execint("select yx_userid from yx_product where yx_id=" + pro_id + "") + "";
         SqlDataReader dr = Exsql.Re_dr(sql);
         BankList += "<table width=100% border=0 cellpadding=0 cellspacing=0 style=\"BORDER-RIGHT: #666666 1px dashed; BORDER-TOP: #666666 1px; FONT-SIZE: 12px; FILTER: alpha(opacity=90); BORDER-LEFT: #666666 1px dashed; BORDER-BOTTOM: #666666 1px dashed; FONT-FAMILY: Verdana, \"宋体\", \"黑体\", \"楷体_GB2312\",; BACKGROUND-COLOR: #ffffff\">";
         while (dr.Read())
@@ -1157,7 +1145,7 @@ public partial class Vipuser_Pay_state_info : System.Web.UI.Page
         {
             str += dr["yx_user"].ToString();
             str += "(" + dr["yx_userqq"].ToString() + ")";
-            if (dr["yx_userqq"].ToString() != null && dr["yx_userqq"].ToString() != "")
+            if (dr["yx_userqq"].ToString() != "")
             {
                 str += cms.dis_userQQ(Convert.ToInt64(dr["yx_userqq"]));
             }
