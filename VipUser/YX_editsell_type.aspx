@@ -38,7 +38,7 @@
         <asp:Panel ID="selectype" runat="server" Visible="false">
             <h3>选择商品分类</h3>
             <table><tr>
-                <td><%= ss() %></td>
+                <td><%= display_class() %></td>
                 <td><select name="DropDownList2" size="14" style="width:180px" onchange="load(this.value,'select1',2)"></select></td>
                 <td><select name="select1" size="14" style="width:180px" onchange="load(this.value,'select2',3)"></select></td>
                 <td><select name="select2" size="14" style="width:180px"></select></td>

@@ -21,8 +21,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
     public int yhdyf;
     protected void Page_Load(object sender, EventArgs e)
     {
-        string action = "";
-        action = Request["action"];
+        string action = Request["action"];
         if (!IsPostBack)
         {
             if (action == null || action == "")
@@ -34,7 +33,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
                 string cSellType = "";
                 if (Request.QueryString["cSellType"] != null)
                 {
-                    cSellType = Request.QueryString["cSellType"].ToString();
+                    cSellType = Request.QueryString["cSellType"];
                 }
                 yx_id.Value = Request.QueryString["yx_proid"];
                 HiddenField1.Value = cSellType;
@@ -45,7 +44,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
     }
 
     //显示分类
-    public string ss()
+    public string display_class()
     {
         Exc_sql.Open();
         string sql = "select * from YX_productClass where yx_parentid=0 order by YX_RootID,YX_OrderID ";
@@ -60,7 +59,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         for (int i = 0; i < dt.Rows.Count; i++)
         {
             DataRow dr = dt.Rows[i];
-            string ww = null;
+            string indent = null;
             fstr += "<option value=" + dr["YX_ID"] + ">";
             if (Convert.ToInt16(dr["YX_ParentID"]) == 0)
             {
@@ -68,11 +67,11 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
             }
             else
             {
-                for (int lll = Convert.ToInt16(dr["YX_DePath"]), k = 0; k < lll; k++)
+                for (int depth = Convert.ToInt16(dr["YX_DePath"]), k = 0; k < depth; k++)
                 {
-                    ww += "&nbsp;&nbsp;";
+                    indent += "&nbsp;&nbsp;";
                 }
-                fstr += ww + "├" + dr["YX_ClassName"].ToString();
+                fstr += indent + "├" + dr["YX_ClassName"].ToString();
             }
             fstr += "</option>";
         }
@@ -416,7 +415,7 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
     protected void Button1_Click(object sender, EventArgs e)
     {
         int userid = top_vip1.user_id;
-        int action = 0;
+        int progmfs = 0;
      
         int proclassid=0;  
         int id;  
@@ -424,28 +423,28 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         string propp = ""; 
         string spic = ""; 
        
-        string prycon = "";
+        string procon = "";
         int skinstyle=0;       
-        int prysl = 0;
+        int pronum = 0;
         int proyxq = 0;
         int prosf = 0;
-        int pros = 0;
+        int procs = 0;
         int proxj = 0;
-        int prodygg = 0;
-        int prodqlycp = 0;       
-        int yyclassid=0;        
-        int sujsj = 0;       
-        int yfxe = 0;
-        string prohhys = "";
-        int yfsfs = 0;
+        int probx = 0;
+        int prohp = 0;       
+        int shopclassid=0;        
+        int prosjsj = 0;       
+        int projyfs = 0;
+        string proname = "";
+        int proyhdyf = 0;
         
-        double tongpei_price = 0;
-        double jijian_price = 0;
-        double yunfei = 0;
-        double procuxiaoprice = 0;
+        double py_price = 0;
+        double kd_price = 0;
+        double ems_price = 0;
+        double proprice = 0;
         int progmcount=0;
         
-        double jjyfg = 0;
+        double auc_price = 0;
         double addprice = 0;
         id = ChangeHope.ChangeHope_fc.Checknumber(yx_id.Value);
         //类别
@@ -466,20 +465,20 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         }
         else
         {
-            prohhys = Request.Form["stitle"].ToString();
+            proname = Request.Form["stitle"];
 
         }
         if (Request.Form["prosx"] != null)
         {
-            prosx = Request.Form["prosx"].ToString();
+            prosx = Request.Form["prosx"];
         }
         if (Request.Form["propp"] != null)
         {
-            propp = Request.Form["propp"].ToString();
+            propp = Request.Form["propp"];
         }
         if (Request.Form["content"] != null)
         {
-            prycon = Server.HtmlEncode(Request.Form["content"].ToString());
+            procon = Server.HtmlEncode(Request.Form["content"]);
         }
         else
         {
@@ -489,19 +488,19 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         skinstyle = Convert.ToInt32(Request.Form["SkinStyle"]);
         if (Request.Form["dwNum"] != null)
         {
-            if (!ChangeHope.ChangeHope_fc.RteNum(Request.Form["dwNum"].ToString()))
+            if (!ChangeHope.ChangeHope_fc.RteNum(Request.Form["dwNum"]))
             {
                 ChangeHope.ChangeHope_fc.Show_Msg("商品数量必须为数字");
                 Response.End();
             }
-            else if (Convert.ToInt32(Request.Form["dwNum"]) < Convert.ToInt32(Label1.Text.Trim().ToString()))
+            else if (Convert.ToInt32(Request.Form["dwNum"]) < Convert.ToInt32(Label1.Text.Trim()))
             {
                 ChangeHope.ChangeHope_fc.Show_Msg("商品数量小于团购数量");
                 Response.End();
             }
             else
             {
-                prysl = Convert.ToInt32(Request.Form["dwNum"]);
+                pronum = Convert.ToInt32(Request.Form["dwNum"]);
             }
         }
         else
@@ -516,32 +515,32 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         }
         if (Request.Form["city"] != null)
         {
-            pros = Convert.ToInt32(Request.Form["city"]);
+            procs = Convert.ToInt32(Request.Form["city"]);
         }
         proxj = Convert.ToInt32(Request.Form["cNewType"]);
-        prodygg = Convert.ToInt32(Request.Form["cRepairType"]);
-        prodqlycp = Convert.ToInt32(Request.Form["cInvoiceType"]);
+        probx = Convert.ToInt32(Request.Form["cRepairType"]);
+        prohp = Convert.ToInt32(Request.Form["cInvoiceType"]);
         if (Request.Form["sShopClassid"] != null)
         {
-            yyclassid = Convert.ToInt32(Request.Form["sShopClassid"]);
+            shopclassid = Convert.ToInt32(Request.Form["sShopClassid"]);
         }
-        sujsj = Convert.ToInt32(Request.Form["pro_sjsj"]);
-        yfsfs = Convert.ToInt32(Request.Form["cTransportType"]);
+        prosjsj = Convert.ToInt32(Request.Form["pro_sjsj"]);
+        proyhdyf = Convert.ToInt32(Request.Form["cTransportType"]);
         if (Request.Form["dwNormalMailPrice"] != null)
         {
-            tongpei_price = Convert.ToDouble(Request.Form["dwNormalMailPrice"]);
+            py_price = Convert.ToDouble(Request.Form["dwNormalMailPrice"]);
         }
         if (Request.Form["dwExpressMailPrice"] != null)
         {
-            jijian_price = Convert.ToDouble(Request.Form["dwExpressMailPrice"]);
+            kd_price = Convert.ToDouble(Request.Form["dwExpressMailPrice"]);
         }
         if (Request.Form["dwEMSMailPrice"] != null)
         {
-            yunfei = Convert.ToSingle(Request.Form["dwEMSMailPrice"]);
+            ems_price = Convert.ToSingle(Request.Form["dwEMSMailPrice"]);
         }
         if (Request.Form["dwPrice_bin"] != null)
         {
-            procuxiaoprice = Convert.ToDouble(Request.Form["dwPrice_bin"]);
+            proprice = Convert.ToDouble(Request.Form["dwPrice_bin"]);
         }
         if (Request.Form["dwOpNum"] != null)
         {
@@ -549,17 +548,17 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         }
         if (Request.Form["dwPrice_auc"]  != null)
         {
-            jjyfg = Convert.ToDouble(Request.Form["dwPrice_auc"]);
+            auc_price = Convert.ToDouble(Request.Form["dwPrice_auc"]);
         }
         if (Request.Form["dwPriceToAdd"] != null)
         {
             addprice = Convert.ToDouble(Request.Form["dwPriceToAdd"]);
         }
         //发布方式
-        yfxe = Convert.ToInt32(Request.Form["cSendType"]);
+        projyfs = Convert.ToInt32(Request.Form["cSendType"]);
         if (Request.Form["yx_gmfs"] != null) //用于购买数量判断
         {
-            action = Convert.ToInt32(Request.Form["yx_gmfs"])-1;
+            progmfs = Convert.ToInt32(Request.Form["yx_gmfs"])-1;
         }
         else
         {
@@ -568,9 +567,9 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         }
 
 
-        if (action == 1)
+        if (progmfs == 1)
         {
-            procuxiaoprice = jjyfg;
+            proprice = auc_price;
         }        
         if (photo.FileName.Trim() != null && photo.FileName.Trim() != "")
         {
@@ -606,37 +605,37 @@ public partial class VipUser_YX_editsell_type : System.Web.UI.Page
         }
         if (spic == "" && Request["hidpic"] != null && Request["hidpic"] != "")
         {
-            spic = Request["hidpic"].ToString();
+            spic = Request["hidpic"];
         }
         ChangHope_Product Pro = new ChangHope_Product();
         Pro.Open();
         Pro.YXUserid = userid;
         Pro.YXClass = proclassid;
-        Pro.YXProductName = prohhys;
+        Pro.YXProductName = proname;
         Pro.YXEMS = Convert.ToDouble(dwEMSMailPrice.Text.Trim());
         Pro.YXProsxid = prosx;
         Pro.YXproskin = skinstyle;
         Pro.YXPinPai = propp;
         Pro.YXSpic = spic;
-        Pro.YXProCon = prycon;
-        Pro.YXYnNum = prysl;
-        Pro.YXKcNum = prysl;
+        Pro.YXProCon = procon;
+        Pro.YXYnNum = pronum;
+        Pro.YXKcNum = pronum;
         Pro.YXProyxq = proyxq;
         Pro.YXProsf = prosf;
-        Pro.YXProcs = pros;
+        Pro.YXProcs = procs;
         Pro.YXProyb = proxj;
-        Pro.YXProbx = prodygg;
-        Pro.YXProhp = prodqlycp;
-        Pro.YXProSHopclass = yyclassid;
-        Pro.YXsj = sujsj;
-        Pro.YXProyfdyf = yfsfs;
-        Pro.YXPropy = tongpei_price;
-        Pro.YXProkd = jijian_price;
-        Pro.YXProPrice = procuxiaoprice;
+        Pro.YXProbx = probx;
+        Pro.YXProhp = prohp;
+        Pro.YXProSHopclass = shopclassid;
+        Pro.YXsj = prosjsj;
+        Pro.YXProyfdyf = proyhdyf;
+        Pro.YXPropy = py_price;
+        Pro.YXProkd = kd_price;
+        Pro.YXProPrice = proprice;
         Pro.YXProgmcount = progmcount;
         Pro.YXProjjpd = addprice;
-        Pro.YXProjyfs = yfxe;
-        Pro.YXProgmfs = action;
+        Pro.YXProjyfs = projyfs;
+        Pro.YXProgmfs = progmfs;
         try
         {
             Pro.Edit_Pro(id);
