@@ -18,12 +18,12 @@ public partial class VipUser_violation_commodity :System.Web.UI.Page
             string action = "";//删除操作类型
             if (Request["del"] != null)
             {
-                action = Request["del"].ToString();
+                action = Request["del"];
             }
             string button_flag = "";//删除开关
             if (Request["submitdel"] != null)
             {
-                button_flag = Request["submitdel"].ToString();
+                button_flag = Request["submitdel"];
             }
 
 
@@ -41,7 +41,7 @@ public partial class VipUser_violation_commodity :System.Web.UI.Page
 
                 sql.Deleteproduct(sId, user_id);//删除商品
             }
-            manage_band();//绑定DataGrid
+            manage_bind();//绑定DataGrid
         }
 
     }
@@ -49,7 +49,7 @@ public partial class VipUser_violation_commodity :System.Web.UI.Page
     /// <summary>
     /// 绑定DataGrid
     /// </summary>
-    private void manage_band()
+    private void manage_bind()
     {
 
         try
@@ -60,7 +60,6 @@ public partial class VipUser_violation_commodity :System.Web.UI.Page
                 {
                     titles = Server.UrlDecode(Request["sTitle"].ToString());
                 }
-                string strOrder_DESC = "";
                 string TableName = "YX_product";//要输出的数据是哪个表里的？ 多表请用left join连接表 如 "YX_User Left join YX_Class  on YX_User.YX_ClassID=YX_Class.YX_ClassID"
                 string Fields = "YX_ID,YX_spic,YX_ProductName,YX_ProPrice,YX_progmfs,YX_xjsj,YX_wgyy,yx_xjzt";// 要显示哪些字段？ 用户列表字段
                 Int32 PageCurrent = 1;//默认显示当前页为第一页
@@ -69,9 +68,8 @@ public partial class VipUser_violation_commodity :System.Web.UI.Page
                 {
                     sqlCondition = sqlCondition + " and yx_productname like '%" + titles.Replace("'", "''") + "%'";
                 }
-                strOrder_DESC = "YX_addtime";//排序方式
-                PageCurrent = 1;//页码
-                                //连接数据库进行查询
+                string strOrder_DESC = "YX_addtime";//排序方式
+                //连接数据库进行查询
                 Pager.Paging(dg1, WebPager1, TableName, strOrder_DESC, PageCurrent, strOrder_DESC, sqlCondition, WebPager1.PageSize, WebPager1.CurrentPageIndex, Fields);//分页
             }
 
@@ -88,7 +86,7 @@ public partial class VipUser_violation_commodity :System.Web.UI.Page
     }
 
     /// <summary>
-    /// 整钢商品
+    /// 上架商品
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
@@ -116,7 +114,7 @@ public partial class VipUser_violation_commodity :System.Web.UI.Page
         {
             ChangeHope.ChangeHope_fc.Show_Msg("参数错误");
         }
-        manage_band();
+        manage_bind();
     }
 
     public string dispic(object url)//图片
@@ -144,7 +142,7 @@ public partial class VipUser_violation_commodity :System.Web.UI.Page
         }
     }
     protected void WebPager1_PageChanged(object src, Standny.WebControls.WebPager.PageChangedEventArgs e)
-    { WebPager1.CurrentPageIndex = e.NewPageIndex; this.manage_band(); }
+    { WebPager1.CurrentPageIndex = e.NewPageIndex; this.manage_bind(); }
 
     public string SetUrl()
     {
