@@ -12,7 +12,6 @@ using ChangeHope;
 
 public partial class Vipuser_Vipuseryz :System.Web.UI.Page
 {
-    private System.Text.ASCIIEncoding ascii = new System.Text.ASCIIEncoding();
     private int userid;
     public int user_id
     {
@@ -35,7 +34,7 @@ public partial class Vipuser_Vipuseryz :System.Web.UI.Page
         {
             ChangeHope.ChangeHope_fc.Show_Msg("请先登录", "../default.aspx");//提示信息
             Response.End();
-        };
+        }
 
         if (ChangeHope.YX_Save.shopkd(user_id, true) == 0)
         {
@@ -44,8 +43,7 @@ public partial class Vipuser_Vipuseryz :System.Web.UI.Page
         }
 
         YX_sql obj = new YX_sql();
-        string str_sql = ((object)obj.YX_GetObj("select yx_usertname from yx_userinfo where yx_userid=" + user_id + "")).ToString();
-        this.sName.Text = str_sql;
+        this.sName.Text = obj.YX_GetObj("select yx_usertname from yx_userinfo where yx_userid=" + user_id + "").ToString();
         obj.Close();
     }
     protected void Button1_Click(object sender, EventArgs e) //修改用户信息
@@ -74,7 +72,6 @@ public partial class Vipuser_Vipuseryz :System.Web.UI.Page
         string cIdentitycardType = Request["cIdentitycardType"].ToString();
         string Telephone = Request["Telephone"].ToString();
         string Address = Request["Address"].ToString();
-        int uid = user_id;
         string UpdateStr = "update yx_userinfo set yx_userTname=@sName,YX_user_icd=@cIdentitycardType,yx_sfzpic=@sfzpic,YX_Authentication=2,YX_Mobel=@Telephone,yx_useraddr=@Address,yx_sfz=@sIdentityCardNum where yx_userid=@userid";//--执行SQL语言
         try
         {
@@ -84,11 +81,11 @@ public partial class Vipuser_Vipuseryz :System.Web.UI.Page
             SqlCommand cmd = new SqlCommand(UpdateStr, conn);
             cmd.Parameters.AddWithValue("@sName", sName);
             cmd.Parameters.AddWithValue("@cIdentitycardType", cIdentitycardType);
-            cmd.Parameters.AddWithValue("@sfzpic", imgNewFileName.ToString());
+            cmd.Parameters.AddWithValue("@sfzpic", imgNewFileName);
             cmd.Parameters.AddWithValue("@Telephone", Telephone);
             cmd.Parameters.AddWithValue("@Address", Address);
             cmd.Parameters.AddWithValue("@sIdentityCardNum", sIdentityCardNum);
-            cmd.Parameters.AddWithValue("@userid", uid);
+            cmd.Parameters.AddWithValue("@userid", user_id);
             cmd.ExecuteNonQuery();
             conn.Close();
             Panel1.Visible = false;
@@ -126,10 +123,10 @@ public partial class Vipuser_Vipuseryz :System.Web.UI.Page
         SqlCommand cmd = new SqlCommand("select count(*) from yx_userinfo where yx_sfz=@sfz and yx_userid<>@userid", conn);
         cmd.Parameters.AddWithValue("@sfz", sfz);
         cmd.Parameters.AddWithValue("@userid", user_id);
-        int temp = Convert.ToInt32(cmd.ExecuteScalar());
+        int count = Convert.ToInt32(cmd.ExecuteScalar());
         conn.Close();
         
-        if (temp != 0)
+        if (count != 0)
         {
             ChangeHope.ChangeHope_fc.Show_Msg("此身份证已被使用,请填写正确的的身份证!");
             Response.End();
