@@ -67,9 +67,9 @@ public partial class UserDetail : System.Web.UI.Page
 
     public void bind(string sql)
     {
-        SqlDataAdapter sqlstr = new SqlDataAdapter(sql, Exsql.con);
+        SqlDataAdapter da = new SqlDataAdapter(sql, Exsql.con);
         DataSet ds = new DataSet();
-        sqlstr.Fill(ds);
+        da.Fill(ds);
         if (ds.Tables[0].Rows.Count != 0)
         {
             dg1.DataSource = ds;
@@ -83,7 +83,7 @@ public partial class UserDetail : System.Web.UI.Page
 
     protected void Button1_Click(object sender, EventArgs e)
     {
-        sql = "update YX_Mark set yx_name='" + TextBox1.Text.Trim().ToString().Replace("'", "''") + "' where yx_id='" + Label1.Text.Trim().ToString().Replace("'", "''") + "' and yx_userid=@userid";
+        sql = "update YX_Mark set yx_name='" + TextBox1.Text.Trim().Replace("'", "''") + "' where yx_id='" + Label1.Text.Trim().Replace("'", "''") + "' and yx_userid=@userid";
         SqlCommand cmd = new SqlCommand(sql, Exsql.con);
         cmd.Parameters.AddWithValue("@userid", top_vip1.user_id);
         Exsql.Open();
