@@ -33,7 +33,7 @@ public partial class VipUser_BatchInduction :System.Web.UI.Page
 
             try
             {
-                if (File1.Accept.Contains(File1.PostedFile.ContentType) == true)
+                if (File1.Accept.Contains(File1.PostedFile.ContentType))
                 {
                     File1.PostedFile.SaveAs(Server.MapPath("DBFile/") + filename);
 
@@ -79,7 +79,7 @@ public partial class VipUser_BatchInduction :System.Web.UI.Page
                         string YX_ZT3 = "0";
                         string YX_ZT4 = "0";
 
-                        int YX_PinPai = Convert.ToInt32(ds.Tables["[Sheet1$]"].Rows[i]["品牌"]); ;//品牌
+                        int YX_PinPai = Convert.ToInt32(ds.Tables["[Sheet1$]"].Rows[i]["品牌"]);//品牌
 
                         int YX_proyxq = Convert.ToInt32(ds.Tables["[Sheet1$]"].Rows[i]["有效期"]);
                         int YX_sf = Convert.ToInt32(ds.Tables["[Sheet1$]"].Rows[i]["省份"]);
@@ -95,7 +95,7 @@ public partial class VipUser_BatchInduction :System.Web.UI.Page
                         int YX_gmcount = Convert.ToInt32(ds.Tables["[Sheet1$]"].Rows[i]["购买数量"]);//购买数量
                         int YX_progmfs = Convert.ToInt32(ds.Tables["[Sheet1$]"].Rows[i]["购买方式"]);//购买方式
                         float YX_projjfd = Convert.ToSingle(ds.Tables["[Sheet1$]"].Rows[i]["加价幅度"]);//加价幅度
-                        DateTime YX_paimaijssj = DateTime.Now;//pai卖结束时间
+                        DateTime YX_paimaijssj = DateTime.Now;//拍卖结束时间
                         int YX_zt = 0;
                         DateTime YX_xjsj = DateTime.Now;
                         string yx_comity = ds.Tables["[Sheet1$]"].Rows[i]["团购"].ToString();
@@ -264,10 +264,6 @@ public partial class VipUser_BatchInduction :System.Web.UI.Page
 
                 }
 
-            }
-            catch (Exception err)
-            {
-                throw err;
             }
             finally
             {
