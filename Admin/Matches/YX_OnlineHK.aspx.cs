@@ -110,7 +110,6 @@ public partial class Admin_Matches_YX_OnlineHK : System.Web.UI.Page
             "YX_HankXX='" + ChangeHope.ChangeHope_fc.newstr(TextBox4.Text) + "'," +
             "YX_HankOk=" + int_shi + "," +
             "YX_AdiUser='" + ChangeHope.ChangeHope_fc.newstr(TextBox7.Text) + "' where YX_ID=2";
-        SqlCommand cmd = new SqlCommand(sql);
         try
         {
             Exsql.YX_ExecSql(sql);
@@ -138,7 +137,6 @@ public partial class Admin_Matches_YX_OnlineHK : System.Web.UI.Page
             "YX_HankUser='" + ChangeHope.ChangeHope_fc.newstr(TextBox5.Text) + "'," +
             "YX_HankXX='" + ChangeHope.ChangeHope_fc.newstr(TextBox6.Text) + "'," +
             "YX_HankOk=" + int_shi + " where YX_ID=11";
-        SqlCommand cmd = new SqlCommand(sql);
         try
         {
             Exsql.YX_ExecSql(sql);
@@ -161,14 +159,12 @@ public partial class Admin_Matches_YX_OnlineHK : System.Web.UI.Page
             int_shi = 0;
         }
         Exsql.Open();
-        sql = "";
         sql = "Update YX_Onlinepayment set " +
             "YX_HankName='" + ChangeHope.ChangeHope_fc.newstr(TextBox8.Text.Trim()) + "'," +
             "YX_HankUser='" + ChangeHope.ChangeHope_fc.newstr(TextBox9.Text) + "'," +
             "YX_HankXX='" + ChangeHope.ChangeHope_fc.newstr(TextBox10.Text) + "'," +
             "YX_AdiUser='" + ChangeHope.ChangeHope_fc.newstr(TextBox11.Text) + "'," +
             "YX_HankOk=" + int_shi + " where YX_ID=1";
-        SqlCommand cmd = new SqlCommand(sql);
         try
         {
             Exsql.YX_ExecSql(sql);
